@@ -227,7 +227,52 @@ namespace WSCommon
 				throw e;
 			}		
 		}
-		
+		/// <summary>
+		/// Works in place and keeps tab, CR and LF. Curly quotes, both the 145 to 148 codes and the
+		/// Unicode quote marks, become straight quotes. Every other character of 127 or above,
+		/// Unicode letters included, becomes a space.
+		/// </summary>
+		public static void ZapControlAndExtendedASCII(ref char[] cArray)
+		{
+			for (int i = 0; i < cArray.Length; i++)
+			{
+				if (cArray[i] < 32)
+				{
+					// control char, except tab, carriage return, line feed
+					if (cArray[i] != 9 && cArray[i] != 13 && cArray[i] != 10)
+					{
+						cArray[i] = ' ';	// change to space
+					}
+				}
+				else
+					if (cArray[i] >= 127)
+					{
+						// extended ascii
+						// for now I think it's best to convert:
+						// 
+						//Shift +00ab, +00bb (Angled Double Quote Marks)  ??
+						//Shift +2018, +2019 (Single Quote Marks)  should be quote char
+						//Shift +201c, +201d (Double Quote Marks) also should be quote char
+						//to their ASCII equiv
+						//for all other cases 0x7F-0xFF should be converted to a whitespace
+						//either a char(32) or a tabchar(9)
+
+						if (cArray[i] == 145 || cArray[i] == 146 || cArray[i] == '\u2018' || cArray[i] == '\u2019')
+						{
+							cArray[i] = '\'';
+						}
+						else if (cArray[i] == 147 || cArray[i] == 148 || cArray[i] == '\u201C' || cArray[i] == '\u201D')
+						{
+							cArray[i] = '"';
+						}
+						else
+						{
+							cArray[i] = ' ';	// change all other ex-ascii to space
+						}
+					}
+			}
+
+		}
 	}
 
 	/// <summary>
@@ -292,6 +337,8 @@ namespace WSCommon
 		public const string DELIM = "~"; // used for main delimiter
         public const string DELIM1 = "^"; // use only between engine and work queue where the above DELIM is needed for the criteria portion
 
+		public const string WSExportServiceName = "IxroDor Export Service";
+
         public const string LabelNotFound = "Not Found";
         public const string LabelNotAllowed = "Not Allowed";
 
@@ -299,6 +346,9 @@ namespace WSCommon
 
 		public const string WSImportSubDirectory = "WSImport";
 		public const string WSImportLogFileName = "WSImport_Processing";
+		public const string WSImporterProcessingLogFileName = "WSImport.Importer.Processing";
+		public const string WSImporterErrorLogFileName = "WSImport.Importer.Error";
+		public const string WSSearchErrorLogFileName = "WSSearch.Error";
 
 		public const int SubjectMaxLength = 245;
 
@@ -328,6 +378,7 @@ namespace WSCommon
 		public const string ComRegion = "$REG$";
 		public const string ComLevel = "$CLV$";
 		public const string EntityLevel = "$LAB$";
+		public const string EntityLabel = "$LAB$";
 		public const string Activity = "$ACT$";
 
 		public const string PersonsLabel = "Persons";
@@ -566,6 +617,18 @@ namespace WSCommon
 		public const string Never = "Never";
 		public const string Always = "Always";
 		public const string Prompt = "Prompt";
+	}
+
+	/// <summary>
+	/// Custom window message numbers for the product's windows; they must match the values the
+	/// receiving code handles.
+	/// </summary>
+	public sealed class WSMsgs
+	{
+		public const int SP_NewMasterAndDeleteAtom = 0x4145;
+		public const int SP_RunFormAndDeleteAtom = 0x4146;
+		public const int SP_PersonsSearchWhere = 0x4147;
+		public const int SP_CreateNewActivityFromOutlook = 0x4148;
 	}
 
 	public sealed class UDFDataTypes

@@ -323,6 +323,10 @@ namespace WSCommon
       return string.Format("server={0};database={1};user={2};password={3};",
           Server, Database, UserName, Password);
     }
+    public string ToStringMaskedPassword()
+    {
+      return (string.Format("server={0};database={1};user={2};password=######;", Server, Database, UserName));
+    }
   }
 
   // -------------------------------------------------------------------------
@@ -864,6 +868,66 @@ namespace WSCommon
       StackFrame sf = new StackFrame(2, true);
 
       return sf.GetMethod().ReflectedType.Name + "." + sf.GetMethod().Name;
+    }
+    /// <summary>
+    /// Returns targetPath\baseFileName if that file is free. Otherwise it tries name_1.ext,
+    /// name_2.ext and so on, and throws once attempts reaches 999, so at most 998 suffixed
+    /// names are tried. The file is not created, so another process can take the name between
+    /// this check and the caller's write.
+    /// </summary>
+    static public string GetUniqueFullFileName(string targetPath, string baseFileName)
+    {
+      int maxAttempts = 999;
+      int attempts = 1;
+
+      try
+      {
+        if (string.IsNullOrEmpty(targetPath) || string.IsNullOrEmpty(baseFileName))
+        {
+          throw new Exception("GetUniqueFullFileName called with null or empty argument!");
+        }
+
+        DirectoryInfo di = new DirectoryInfo(targetPath);
+        if (!di.Exists)
+        {
+          throw new Exception(string.Format("GetUniqueFullFileName() TargetPath not found: {0}!", targetPath));
+        }
+
+        string fileBaseName = Path.GetFileNameWithoutExtension(baseFileName);
+        string fileExt = Path.GetExtension(baseFileName);
+
+        // A name without an extension is rejected, so "resume" fails while "resume.doc" is
+        // accepted.
+        if (string.IsNullOrEmpty(fileBaseName) || string.IsNullOrEmpty(fileExt))
+        {
+          throw new Exception(string.Format("GetUniqueFullFileName() Invalid baseFileName: {0}!", baseFileName));
+        }
+
+        string testPathName = Path.Combine(targetPath, baseFileName);
+        if (!File.Exists(testPathName))
+        {
+          return testPathName;
+        }
+
+        while (true)
+        {
+          string newTestPathName = Path.Combine(targetPath, string.Format("{0}_{1}{2}", fileBaseName, attempts++, fileExt));
+          if (!File.Exists(newTestPathName))
+          {
+            return newTestPathName;
+          }
+
+          if (attempts >= maxAttempts)
+          {
+            throw new Exception(string.Format("Too many attempts ({0}) to create unigue file name!", maxAttempts));
+          }
+        }
+
+      }
+      catch (System.Exception ex)
+      {
+        throw ex;
+      }
     }
   }
 

@@ -188,13 +188,13 @@ namespace IxroDor.Importer
         {
             switch (_dataType)
             {
-                case (int)WSCommon.WSUDFDataTypes.WSSTRING:
+                case (int)WSCommon.UDFDataTypes.TypeString:
                     return "varchar";
-                case (int) WSCommon.WSUDFDataTypes.WSDECIMAL:
+                case (int) WSCommon.UDFDataTypes.TypeDecimal:
                     return "decimal";
-                case (int) WSCommon.WSUDFDataTypes.WSDATE:
+                case (int) WSCommon.UDFDataTypes.TypeDate:
                     return "datetime";
-                case (int) WSCommon.WSUDFDataTypes.WSFLOAT:
+                case (int) WSCommon.UDFDataTypes.TypeFloat:
                     return "float";
                 default:
                     return String.Empty;

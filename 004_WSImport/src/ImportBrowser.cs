@@ -696,7 +696,7 @@ namespace WSImport
 
                 // Reads the path from the text box; the input state is restored before any result
                 // is drawn, because SetFormWindowsStateForInput clears the list.
-                result = localFileImporter.CheckFileAndGetColumnDisplayInfoCSV(textBoxSelectedFileName.Text, localOptions, out returnedColumnDisplayItems, out message);
+                result = localFileImporter.CheckFileAndGetColumnDisplayInfoCSV(textBoxSelectedFileName.Text, localOptions, ref returnedColumnDisplayItems, ref message);
                 SetFormWindowsStateForInput();
 
                 if (result)
@@ -745,7 +745,7 @@ namespace WSImport
             // button later removes. If no importer could be made, e.Result stays null and the
             // completed handler shows no totals.
             if (localFileImporter != null)
-                e.Result = localFileImporter.ImportFileCSVBackground(this.textBoxSelectedFileName.Text, localOptions, out _idsPersonsInserted, out _idsCompaniesInserted, localBackgroundWorker, e);
+                e.Result = localFileImporter.ImportFileCSVBackground(this.textBoxSelectedFileName.Text, localOptions, ref _idsPersonsInserted, ref _idsCompaniesInserted, localBackgroundWorker, e);
         }
 
         /// <summary>

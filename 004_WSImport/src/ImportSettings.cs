@@ -758,11 +758,11 @@ namespace WSImport
       }
       else if (this.radioButtonCancelProcessingValueTooLong.Checked)
       {
-        _importProcessingOptions.OnMaxLenExceeded = IxroDor.Importer.MaxLenExceededAction.CancelOperation;
+        _importProcessingOptions.OnMaxLenExceeded = IxroDor.Importer.MaxLenExceededAction.CancelProcessing;
       }
       else
       {
-        _importProcessingOptions.OnMaxLenExceeded = IxroDor.Importer.MaxLenExceededAction.TruncateText;
+        _importProcessingOptions.OnMaxLenExceeded = IxroDor.Importer.MaxLenExceededAction.TruncateField;
       }
 
       // When Invalid number found
@@ -772,7 +772,7 @@ namespace WSImport
       }
       else if(this.radioButtonCancelProcessingInvalidNumber.Checked)
       {
-        _importProcessingOptions.OnInvalidNumber = IxroDor.Importer.InvalidNumberAction.CancelOperation;
+        _importProcessingOptions.OnInvalidNumber = IxroDor.Importer.InvalidNumberAction.CancelProcessing;
       }
       else
       {
@@ -787,7 +787,7 @@ namespace WSImport
       }
       else if (this.radioButtonInvalidDateTimeCancelProcessing.Checked)
       {
-        _importProcessingOptions.OnInvalidDateTime = IxroDor.Importer.InvalidDateTimeAction.CancelOperation;
+        _importProcessingOptions.OnInvalidDateTime = IxroDor.Importer.InvalidDateTimeAction.CancelProcessing;
       }
       else
       {
@@ -809,7 +809,7 @@ namespace WSImport
       {
         // Cancel is the fallback here, while the other three groups fall back to Truncate or
         // SkipField.
-        _importProcessingOptions.OnKeyWordNotFound = IxroDor.Importer.KeyWordNotInDictAction.CancelOperation;
+        _importProcessingOptions.OnKeyWordNotFound = IxroDor.Importer.KeyWordNotInDictAction.CancelProcessing;
       }
 
       // Delimiter character
@@ -883,7 +883,7 @@ namespace WSImport
       // When Max. Length exceeded
       switch (_importProcessingOptions.OnMaxLenExceeded)
       {
-        case IxroDor.Importer.MaxLenExceededAction.CancelOperation:
+        case IxroDor.Importer.MaxLenExceededAction.CancelProcessing:
           this.radioButtonCancelProcessingValueTooLong.Checked = true;
           break;
 
@@ -891,7 +891,7 @@ namespace WSImport
           this.radioButtonSkipRecordValueTooLong.Checked = true;
           break;
 
-        case IxroDor.Importer.MaxLenExceededAction.TruncateText:
+        case IxroDor.Importer.MaxLenExceededAction.TruncateField:
           this.radioButtonTruncateTextValueTooLong.Checked = true;
           break;
       }
@@ -899,7 +899,7 @@ namespace WSImport
       // When Invalid number found
       switch (_importProcessingOptions.OnInvalidNumber)
       {
-        case IxroDor.Importer.InvalidNumberAction.CancelOperation:
+        case IxroDor.Importer.InvalidNumberAction.CancelProcessing:
           this.radioButtonCancelProcessingInvalidNumber.Checked = true;
           break;
 
@@ -915,7 +915,7 @@ namespace WSImport
       // When an invalid date/time is found.
       switch (_importProcessingOptions.OnInvalidDateTime)
       {
-        case IxroDor.Importer.InvalidDateTimeAction.CancelOperation:
+        case IxroDor.Importer.InvalidDateTimeAction.CancelProcessing:
           this.radioButtonInvalidDateTimeCancelProcessing.Checked = true;
           break;
 
@@ -940,7 +940,7 @@ namespace WSImport
           this.radioButtonSkipKeyWordKWNotFound.Checked = true;
           break;
 
-        case IxroDor.Importer.KeyWordNotInDictAction.CancelOperation:
+        case IxroDor.Importer.KeyWordNotInDictAction.CancelProcessing:
           this.radioButtonCancelProcessingKWNotFound.Checked = true;
           break;
       }

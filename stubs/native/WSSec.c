@@ -1,0 +1,40 @@
+/* Stand-in for the IxroDor sign-in library WSSec.dll: only the calls WSImport makes.
+   The login comes from IXRODOR_SERVER, IXRODOR_DATABASE, IXRODOR_USER and IXRODOR_PASSWORD;
+   with any of them unset there is no login. */
+#include <stdlib.h>
+#include <string.h>
+
+/* LoginDataStruct: four inline buffers of 32 chars (Mono marshals ByValTStr as UTF-8 here). */
+typedef struct
+{
+    char Server[32];
+    char Database[32];
+    char UserName[32];
+    char Password[32];
+} LoginDataStruct;
+
+static int copy_setting(char *field, const char *name)
+{
+    const char *value = getenv(name);
+    memset(field, 0, 32);
+    if (value == NULL)
+        return 0;
+    strncpy(field, value, 31);
+    return 1;
+}
+
+int GetLoginInfo(LoginDataStruct *login)
+{
+    int ok = copy_setting(login->Server, "IXRODOR_SERVER");
+    ok &= copy_setting(login->Database, "IXRODOR_DATABASE");
+    ok &= copy_setting(login->UserName, "IXRODOR_USER");
+    ok &= copy_setting(login->Password, "IXRODOR_PASSWORD");
+    if (!ok)
+        memset(login, 0, sizeof(*login));
+    return ok;
+}
+
+int WSLogin(LoginDataStruct *login, void *hWnd, int bChangeLogin)
+{
+    return GetLoginInfo(login);
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WSImport.Tests
+{
+    /// <summary>
+    /// Runs window code on one STA thread and answers the message boxes it shows, as a user would.
+    /// </summary>
+    static class Ui
+    {
+        /// <summary>The texts of the boxes answered during the last Run.</summary>
+        public static readonly List<string> Shown = new List<string>();
+
+        public static void Run(Func<string, DialogResult> answer, Action body)
+        {
+            Exception failure = null;
+            Shown.Clear();
+            Thread thread = new Thread(() =>
+            {
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (s, e) => AnswerOpenBoxes(answer);
+                timer.Start();
+                try { body(); }
+                catch (Exception ex) { failure = ex; }
+                finally { timer.Stop(); timer.Dispose(); }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                throw new Exception("UI body failed: " + failure.Message, failure);
+        }
+
+        private static void AnswerOpenBoxes(Func<string, DialogResult> answer)
+        {
+            foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
+            {
+                if (form.GetType().Name != "MessageBoxForm" || !form.Visible)
+                    continue;
+                string text = (string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Shown.Add(text);
+                form.DialogResult = answer(text);
+            }
+        }
+
+        private static IEnumerable<Form> Cast(this FormCollection forms)
+        {
+            foreach (Form form in forms)
+                yield return form;
+        }
+
+        public static T Get<T>(object owner, string field)
+        {
+            return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        public static object Call(object owner, string method, params object[] args)
+        {
+            return owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
+        }
+
+        /// <summary>Clicks a button through its handler, as the window's Click event does.</summary>
+        public static void Click(object owner, string handler)
+        {
+            Call(owner, handler, null, EventArgs.Empty);
+        }
+    }
+}
