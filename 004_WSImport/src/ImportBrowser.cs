@@ -712,9 +712,9 @@ namespace WSImport
                         message = "Unable to create FileImporter.\n\nProcessing halted.";
 
                     // This is the framework's duplicate-key message, passed through by the
-                    // importer. It is matched literally and shown here as a duplicate header-name
-                    // problem.
-                    if (message == "An item with the same key has already been added.") {
+                    // importer. It is matched by its start, because Mono adds " Key: <name>" to
+                    // it, and shown here as a duplicate header-name problem.
+                    if (message.StartsWith("An item with the same key has already been added.")) {
                         MessageBox.Show(this, "Check the import file. There are duplicate column header names.\n\n Fix the column header names and try again.", "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     }
                     else
@@ -1372,10 +1372,9 @@ namespace WSImport
                     Environment.Exit(0);        // load.wsappslibraries() failed!!!! no point in continuing!!!
                 }
 
-                // Fills _loginInfo, which the importer and the delete both use. The return value
-                // is not needed, because emptiness is checked on the struct itself below.
-                GetCurrentLoginAndInitStruct();  //  this would have been done by login form, must do!
-                if (String.IsNullOrEmpty(_loginInfo.ToString()))
+                // Fills _loginInfo, which the importer and the delete both use. The struct's text
+                // is never empty, so the returned connection string tells whether a login was had.
+                if (String.IsNullOrEmpty(GetCurrentLoginAndInitStruct()))  //  this would have been done by login form, must do!
                 {
                     MessageBox.Show(this, "Unable to get database login information!\r\n\r\nPlease login to a IxroDor database and restart this program.", "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     Environment.Exit(0);
