@@ -480,11 +480,11 @@ namespace IxroDor.Importer
 
                 foreach (DBColumn col in _personsDBTableColumns.ColumnsData)
                 {
-                    col.InputFileFieldPosition = 0;
+                    col.InputFileFieldPosition = -1;
                 }
                 foreach (DBColumn col in _companyDBTableColumns.ColumnsData)
                 {
-                    col.InputFileFieldPosition = 0;
+                    col.InputFileFieldPosition = -1;
                 }
             }
             catch (Exception ex)
@@ -1259,9 +1259,9 @@ namespace IxroDor.Importer
             }
 
             // FIRSTNAME and LASTNAME are read through their input positions. The caller has
-            // already checked that LASTNAME is present.
+            // already checked that LASTNAME is present; without FIRSTNAME the first name is empty.
             NameAddr nameAddr = new NameAddr();
-            nameAddr.First = _dataValuesArray[_personsDBTableColumns.ColumnsData["FIRSTNAME"].InputFileFieldPosition];
+            nameAddr.First = _personsInsertColumns.Contains("FIRSTNAME") ? _dataValuesArray[_personsDBTableColumns.ColumnsData["FIRSTNAME"].InputFileFieldPosition] : string.Empty;
             nameAddr.Last = _dataValuesArray[_personsDBTableColumns.ColumnsData["LASTNAME"].InputFileFieldPosition];
             // In this call matchType is only a starting value. On the prompting call below it
             // comes back as the user's choice.
@@ -1396,7 +1396,7 @@ namespace IxroDor.Importer
         {
             try
             {
-                if (!_personsDBTableColumns.ColumnsData.Contains("LASTNAME"))
+                if (!_personsInsertColumns.Contains("LASTNAME"))
                 {
                     return false;
                 }
@@ -1414,7 +1414,7 @@ namespace IxroDor.Importer
                 }
 
                 string firstName = string.Empty;
-                if (_personsDBTableColumns.ColumnsData.Contains("FIRSTNAME"))
+                if (_personsInsertColumns.Contains("FIRSTNAME"))
                 {
                     firstName = _dataValuesArray[_personsDBTableColumns.ColumnsData["FIRSTNAME"].InputFileFieldPosition];
                 }
@@ -1554,7 +1554,7 @@ namespace IxroDor.Importer
                 // that company. A reserved ID is recorded as IDAssignedToCompanyAdded after the
                 // insert, and the company step then inserts the company with that ID.
                 if (_importProcessingOptions.LinkExistingCompaniesToNewPersons
-                    && _personsDBTableColumns.ColumnsData.Contains("COMNAME"))
+                    && _personsInsertColumns.Contains("COMNAME"))
                 {
                     // CO name can only be used when there is a "Link to"
 
@@ -1987,7 +1987,7 @@ namespace IxroDor.Importer
                     phoneRecords = _phonePersonsRecords;
                     string last = _dataValuesArray[_personsDBTableColumns.ColumnsData["LASTNAME"].InputFileFieldPosition];
                     string first = string.Empty;
-                    if (_personsDBTableColumns.ColumnsData.Contains("FIRSTNAME"))
+                    if (_personsInsertColumns.Contains("FIRSTNAME"))
                     {
                         first = _dataValuesArray[_personsDBTableColumns.ColumnsData["FIRSTNAME"].InputFileFieldPosition];
                     }
@@ -2727,9 +2727,9 @@ namespace IxroDor.Importer
                         throw new Exception("Input file does not contain any PERSONS table columns!");
                     }
 
-                    // These checks look at the table metadata, not at the mapped file columns.
-                    // They confirm that the database has the required column.
-                    if (_importProcessingOptions.ProcessFileForPersons && !_personsDBTableColumns.ColumnsData.Contains("LASTNAME"))
+                    // These checks look at the columns mapped from the file, so the file must
+                    // hold the required column.
+                    if (_importProcessingOptions.ProcessFileForPersons && !_personsInsertColumns.Contains("LASTNAME"))
                     {
                         throw new Exception("Input file does not contain the required Person's Last Name (LASTNAME) column!");
                     }
@@ -2739,7 +2739,7 @@ namespace IxroDor.Importer
                         throw new Exception("Input file does not contain any COMPANY table columns!");
                     }
 
-                    if (_importProcessingOptions.ProcessFileForCompanies && !_companyDBTableColumns.ColumnsData.Contains("NAME"))
+                    if (_importProcessingOptions.ProcessFileForCompanies && !_companyInsertColumns.Contains("NAME"))
                     {
                         throw new Exception("Input file does not contain the required Company Name (COMNAME) column!");
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
@@ -17,22 +18,36 @@ namespace WSImport.Tests
         /// <summary>The texts of the boxes answered during the last Run.</summary>
         public static readonly List<string> Shown = new List<string>();
 
+        // One thread for all window code: Mono ties the window message queue, and so the
+        // background worker's completion, to the thread that first made a window.
+        private static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
+        private static readonly Thread UiThread = StartUiThread();
+
+        private static Thread StartUiThread()
+        {
+            Thread thread = new Thread(() => { foreach (Action action in Work.GetConsumingEnumerable()) action(); }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return thread;
+        }
+
         public static void Run(Func<string, DialogResult> answer, Action body)
         {
             Exception failure = null;
             Shown.Clear();
-            Thread thread = new Thread(() =>
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
             {
-                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-                timer.Tick += (s, e) => AnswerOpenBoxes(answer);
-                timer.Start();
-                try { body(); }
-                catch (Exception ex) { failure = ex; }
-                finally { timer.Stop(); timer.Dispose(); }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+                Work.Add(() =>
+                {
+                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+                    timer.Tick += (s, e) => AnswerOpenBoxes(answer);
+                    timer.Start();
+                    try { body(); }
+                    catch (Exception ex) { failure = ex; }
+                    finally { timer.Stop(); timer.Dispose(); done.Set(); }
+                });
+                done.Wait();
+            }
             if (failure != null)
                 throw new Exception("UI body failed: " + failure.Message, failure);
         }
