@@ -361,7 +361,7 @@ namespace WSCommon
 
             if (WindowsAppDataDirectoryPath != null)
             {
-               TorleLioAppDataDirectoryPath = CreateSubDirectory(WindowsAppDataDirectoryPath, "Northwind Software");
+               TorleLioAppDataDirectoryPath = CreateSubDirectory(WindowsAppDataDirectoryPath, "GarroNix");
                if (TorleLioAppDataDirectoryPath != null)
                {
                   IxroDorAppDataDirectoryPath = CreateSubDirectory(TorleLioAppDataDirectoryPath, "IxroDor");

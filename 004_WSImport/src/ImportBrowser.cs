@@ -466,7 +466,7 @@ namespace WSImport
             string filePath = null;
 
             // No specific method for this for whatever reason so the easy way is fine...
-            const string relational = "Relational Systems";
+            const string relational = "GarroNix";
             const string ixrodor = "IxroDor";
 
             filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), relational);
