@@ -2,8 +2,6 @@
 // as far as SqlClient needs it (PRELOGIN without encryption, LOGIN7, SQL batches, sp_executesql
 // RPCs, transaction-manager requests, attention and the reset-connection flag) and hands each
 // statement to MariaDB, returning results with the types SQL Server would give them.
-using System.Globalization;
-using System.Numerics;
 using System.Text;
 using System.Text.RegularExpressions;
 using MySqlConnector;
@@ -15,10 +13,7 @@ sealed class TdsSession
     const byte PreLogin = 0x12, Login7 = 0x10, SqlBatch = 0x01, Rpc = 0x03, TransactionManager = 0x0E, Attention = 0x06;
     const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttention = 0x20;
     const byte TokenDone = 0xFD, TokenDoneProc = 0xFE, TokenDoneInProc = 0xFF;
-    // SQL_Latin1_General_CP1_CI_AS: LCID 0x0409, case-insensitive, sort id 52.
-    static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     static readonly Encoding Ucs2 = Encoding.Unicode;
-    static readonly Encoding Latin1 = Encoding.Latin1;
 
     readonly Stream _stream;
     MySqlConnection _db;
@@ -172,7 +167,7 @@ sealed class TdsSession
         if (requestedPacketSize >= 512 && requestedPacketSize <= 32767)
             _packetSize = requestedPacketSize;
         reply.EnvChange(1, Tokens.BVarChar(database), Tokens.BVarChar("master"));
-        reply.EnvChange(7, Tokens.BVarByte(Collation), Tokens.BVarByte(new byte[0]));
+        reply.EnvChange(7, Tokens.BVarByte(Tokens.Collation), Tokens.BVarByte(new byte[0]));
         reply.EnvChange(4, Tokens.BVarChar(_packetSize.ToString()), Tokens.BVarChar("4096"));
         reply.LoginAck();
         reply.Done(TokenDone, 0, 0, 0);

@@ -12,7 +12,8 @@ sealed class Tokens
 {
     enum Kind { Int, BigInt, Bit, Real, Float, Decimal, DateTime, NVarChar, VarBinary }
 
-    static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+    // SQL_Latin1_General_CP1_CI_AS: LCID 0x0409, case-insensitive, sort id 52.
+    public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     static readonly DateTime SqlEpoch = new DateTime(1900, 1, 1);
     readonly MemoryStream _buffer = new MemoryStream();
     readonly BinaryWriter _out;
