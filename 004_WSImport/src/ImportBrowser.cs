@@ -475,7 +475,7 @@ namespace WSImport
             filePath = Path.Combine(filePath, String.Format("{0}.log", "WSImport.Importer.Processing"));
 
             if (File.Exists(filePath))
-                Process.Start(filePath);
+                OpenWithFileAssociation(filePath);
             else
                 MessageBox.Show(this, String.Format("Log not found: {0}", filePath), "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
@@ -487,9 +487,21 @@ namespace WSImport
         {
             string filePath = WSErrLog.MyAppsLogFilePathAndName;
             if (File.Exists(filePath))
-                Process.Start(filePath);
+                OpenWithFileAssociation(filePath);
             else
                 MessageBox.Show(this, String.Format("Log not found: {0}", filePath), "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+        }
+
+        /// <summary>
+        /// Opens a file with the desktop's file association. Mono 6.8 finds xdg-open for a file
+        /// that is not itself executable but never runs it, so on Unix xdg-open is started directly.
+        /// </summary>
+        private static void OpenWithFileAssociation(string filePath)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", String.Format("\"{0}\"", filePath));
+            else
+                Process.Start(filePath);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
-using System.Linq;
+using System.Diagnostics;
+using System.Threading;
 using System.Windows.Forms;
 using IxroDor.Importer;
 using WSCommon;
@@ -14,20 +15,32 @@ namespace WSImport.Tests
         public void ViewProcessingLogOpensTheLogTheImportWrote()
         {
             Db.Reset();
-            string logFile = new WSLogFile("WSImport.Importer.Processing").MyAppsLogFilePathAndName;
-            File.Delete(logFile);
-            // With no log yet the button names the file it would open.
-            Ui.Run(text => DialogResult.OK, () =>
-            {
-                using (ImportBrowser browser = new ImportBrowser())
-                    Ui.Click(browser, "buttonViewProcessingLog_Click");
-            });
-            string opened = Ui.Shown.Last().Substring("Log not found: ".Length);
-
             string log = null;
             new FileImporter(Db.Login).ImportFileCSV(Db.CsvFile("LASTNAME,FIRSTNAME", "Lognow,Pat"), new ImportProcessingOptions(), ref log);
 
-            Assert.Contains("0001 \"Lognow, Pat\"", File.ReadAllText(opened));
+            // The desktop's file association, xdg-open, is replaced by a script that records the
+            // file it is asked to open.
+            string folder = Path.GetDirectoryName(Db.CsvFile("x"));
+            string opened = Path.Combine(folder, "opened.txt");
+            File.WriteAllText(Path.Combine(folder, "xdg-open"), "#!/bin/sh\nprintf '%s' \"$1\" > '" + opened + "'\n");
+            Process.Start("chmod", "+x " + Path.Combine(folder, "xdg-open")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
+            try
+            {
+                Ui.Run(text => DialogResult.OK, () =>
+                {
+                    using (ImportBrowser browser = new ImportBrowser())
+                        Ui.Click(browser, "buttonViewProcessingLog_Click");
+                });
+                for (int wait = 0; wait < 100 && !File.Exists(opened); wait++)
+                    Thread.Sleep(50);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            Assert.Contains("0001 \"Lognow, Pat\"", File.ReadAllText(File.ReadAllText(opened)));
         }
 
         [Fact]
