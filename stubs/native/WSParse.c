@@ -7,16 +7,9 @@
 #include <string.h>
 #include <strings.h>
 #include <mysql.h>
+#include "LoginDataStruct.h"
 
 /* The structs as Mono marshals them here: Pack=1, TCHAR buffers of UTF-8 chars. */
-typedef struct
-{
-    char Server[32];
-    char Database[32];
-    char UserName[32];
-    char Password[32];
-} LoginDataStruct;
-
 #pragma pack(push, 1)
 typedef struct
 {

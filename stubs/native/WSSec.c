@@ -4,14 +4,7 @@
 #include <stdlib.h>
 #include <string.h>
 
-/* LoginDataStruct: four inline buffers of 32 chars (Mono marshals ByValTStr as UTF-8 here). */
-typedef struct
-{
-    char Server[32];
-    char Database[32];
-    char UserName[32];
-    char Password[32];
-} LoginDataStruct;
+#include "LoginDataStruct.h"
 
 static int copy_setting(char *field, const char *name)
 {

@@ -106,6 +106,13 @@ static char **read_lines(const char *path, int *n)
     return lines;
 }
 
+static void free_lines(char **lines, int n)
+{
+    for (int i = 0; i < n; i++)
+        free(lines[i]);
+    free(lines);
+}
+
 /* Whether the line is a section header "[name]" naming section (any section when NULL). */
 static int is_section(const char *line, const char *section)
 {
@@ -160,9 +167,7 @@ int GetPrivateProfileString(const wchar16 *section, const wchar16 *key, const wc
         copied = to_utf16(d ? d : "", retVal, size);
         free(d);
     }
-    for (int i = 0; i < n; i++)
-        free(lines[i]);
-    free(lines);
+    free_lines(lines, n);
     free(s);
     free(k);
     free(path);
@@ -212,9 +217,7 @@ int64_t WritePrivateProfileString(const wchar16 *section, const wchar16 *key, co
         fprintf(f, "%s=%s\n", k, v);
     }
     fclose(f);
-    for (int i = 0; i < n; i++)
-        free(lines[i]);
-    free(lines);
+    free_lines(lines, n);
     free(s);
     free(k);
     free(v);
