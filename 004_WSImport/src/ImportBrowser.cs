@@ -753,7 +753,7 @@ namespace WSImport
             BackgroundWorker localBackgroundWorker = sender as BackgroundWorker;
 
             FileImporter localFileImporter = CreateFileImporter();
-            // The importer's out values replace the two ID lists. These lists are what the Delete
+            // The importer adds the new IDs to the two ID lists. These lists are what the Delete
             // button later removes. If no importer could be made, e.Result stays null and the
             // completed handler shows no totals.
             if (localFileImporter != null)
@@ -1120,8 +1120,8 @@ namespace WSImport
             _firstIDAssignedToCompany = 0;
             _lastIDAssignedToCompany = 0;
 
-            // The lists are cleared here, but each run replaces them with the importer's out
-            // values in ImportFile.
+            // The lists are cleared here, and each run fills them again through the importer in
+            // ImportFile.
             _idsPersonsInserted.Clear();
             _idsCompaniesInserted.Clear();
         }
