@@ -40,7 +40,10 @@ sealed class TdsSession
                     case Login7:
                         if (!await LoginAsync(data, reply)) { await SendAsync(reply.ToArray()); return; }
                         break;
-                    case SqlBatch: await ExecuteAsync(Ucs2.GetString(data, SkipHeaders(data), data.Length - SkipHeaders(data)), new List<(string, object)>(), false, reply); break;
+                    case SqlBatch:
+                        int text = SkipHeaders(data);
+                        await ExecuteAsync(Ucs2.GetString(data, text, data.Length - text), new List<(string, object)>(), false, reply);
+                        break;
                     case Rpc: await RpcAsync(data, reply); break;
                     case TransactionManager: await TransactionAsync(data, reply); break;
                     case Attention: reply.Done(TokenDone, DoneAttention, 0, 0); break;
