@@ -46,21 +46,22 @@ namespace LumenWorks.Framework.IO.Csv
         public MissingFieldAction MissingFieldAction { get; set; }
         public bool HasHeaders => _hasHeaders;
 
-        /// <summary>The number of fields of the first row, the header row, read on first use.</summary>
-        public int FieldCount
+        /// <summary>The first row, the header row, read on first use.</summary>
+        private string[] Headers
         {
             get
             {
                 if (_headers == null)
                     _headers = _parser.Read() ? _parser.Record : new string[0];
-                return _headers.Length;
+                return _headers;
             }
         }
 
+        public int FieldCount => Headers.Length;
+
         public string[] GetFieldHeaders()
         {
-            int count = FieldCount;
-            return (string[])_headers.Clone();
+            return (string[])Headers.Clone();
         }
 
         public bool ReadNextRecord()

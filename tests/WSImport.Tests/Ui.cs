@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -21,14 +22,12 @@ namespace WSImport.Tests
         // One thread for all window code: Mono ties the window message queue, and so the
         // background worker's completion, to the thread that first made a window.
         private static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
-        private static readonly Thread UiThread = StartUiThread();
 
-        private static Thread StartUiThread()
+        static Ui()
         {
             Thread thread = new Thread(() => { foreach (Action action in Work.GetConsumingEnumerable()) action(); }) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            return thread;
         }
 
         public static void Run(Func<string, DialogResult> answer, Action body)
@@ -54,7 +53,7 @@ namespace WSImport.Tests
 
         private static void AnswerOpenBoxes(Func<string, DialogResult> answer)
         {
-            foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (form.GetType().Name != "MessageBoxForm" || !form.Visible)
                     continue;
@@ -64,26 +63,15 @@ namespace WSImport.Tests
             }
         }
 
-        private static IEnumerable<Form> Cast(this FormCollection forms)
-        {
-            foreach (Form form in forms)
-                yield return form;
-        }
-
         public static T Get<T>(object owner, string field)
         {
             return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        public static object Call(object owner, string method, params object[] args)
-        {
-            return owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
-        }
-
         /// <summary>Clicks a button through its handler, as the window's Click event does.</summary>
         public static void Click(object owner, string handler)
         {
-            Call(owner, handler, null, EventArgs.Empty);
+            owner.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, new object[] { null, EventArgs.Empty });
         }
     }
 }
