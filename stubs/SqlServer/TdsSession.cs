@@ -2,6 +2,7 @@
 // as far as SqlClient needs it (PRELOGIN without encryption, LOGIN7, SQL batches, sp_executesql
 // RPCs, transaction-manager requests, attention and the reset-connection flag) and hands each
 // statement to MariaDB, returning results with the types SQL Server would give them.
+using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 using MySqlConnector;
@@ -16,6 +17,7 @@ sealed class TdsSession
     static readonly Encoding Ucs2 = Encoding.Unicode;
 
     readonly Stream _stream;
+    readonly Dictionary<string, HashSet<string>> _dateColumns = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
     MySqlConnection _db;
     MySqlTransaction _transaction;
     long _transactionId;
@@ -248,6 +250,7 @@ sealed class TdsSession
 
     static readonly Regex InformationSchemaColumns = new Regex(@"\bINFORMATION_SCHEMA\.COLUMNS\b", RegexOptions.IgnoreCase);
     static readonly Regex ParameterSum = new Regex(@"(@\w+)\s*\+\s*(@\w+)");
+    static readonly Regex InsertValues = new Regex(@"^\s*INSERT\s+INTO\s+(\w+)\s*\(([^)]*)\)\s*VALUES\s*\(([^)]*)\)", RegexOptions.IgnoreCase);
 
     /// <summary>Makes MariaDB read the T-SQL as SQL Server would, where the two differ.</summary>
     static string Translate(string sql, List<(string Name, object Value)> parameters)
@@ -265,12 +268,43 @@ sealed class TdsSession
         return parameters.Any(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase) && p.Value is string);
     }
 
+    /// <summary>
+    /// Text inserted into a date column is stored as the date SQL Server (us_english) reads from it:
+    /// month/day/year, year-month-day or month names. Text that is no date is passed on unchanged.
+    /// </summary>
+    async Task ReadDateTextAsync(string sql, List<(string Name, object Value)> parameters)
+    {
+        Match insert = InsertValues.Match(sql);
+        if (!insert.Success || !parameters.Any(p => p.Value is string))
+            return;
+        string table = insert.Groups[1].Value;
+        if (!_dateColumns.TryGetValue(table, out HashSet<string> dates))
+        {
+            dates = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            using MySqlCommand command = new MySqlCommand("SELECT COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @table AND DATA_TYPE IN ('date', 'datetime', 'timestamp')", _db, _transaction);
+            command.Parameters.AddWithValue("@table", table);
+            using (MySqlDataReader reader = await command.ExecuteReaderAsync())
+                while (await reader.ReadAsync())
+                    dates.Add(reader.GetString(0));
+            _dateColumns[table] = dates;
+        }
+        string[] columns = insert.Groups[2].Value.Split(','), values = insert.Groups[3].Value.Split(',');
+        for (int i = 0; i < columns.Length && i < values.Length; i++)
+        {
+            int p = parameters.FindIndex(x => string.Equals(x.Name, values[i].Trim(), StringComparison.OrdinalIgnoreCase));
+            if (p >= 0 && dates.Contains(columns[i].Trim()) && parameters[p].Value is string text &&
+                DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out DateTime date))
+                parameters[p] = (parameters[p].Name, date);
+        }
+    }
+
     async Task ExecuteAsync(string sql, List<(string Name, object Value)> parameters, bool rpc, Tokens reply)
     {
         byte done = rpc ? TokenDoneInProc : TokenDone;
         Tokens results = new Tokens();
         try
         {
+            await ReadDateTextAsync(sql, parameters);
             using MySqlCommand command = new MySqlCommand(Translate(sql, parameters), _db, _transaction);
             foreach ((string name, object value) in parameters)
                 command.Parameters.AddWithValue(name, value ?? DBNull.Value);

@@ -125,7 +125,8 @@ static int count_hits(const char *text, const char *keyword)
     return hits;
 }
 
-/* Fills kwResults with the KEYDICT keywords found in the text, up to kwMax; no synonyms. */
+/* Fills kwResults with the KEYDICT keywords found in the text, up to kwMax, and empties the
+   slots past them; no synonyms. */
 int GetKWsFromText(const char *text, KWResults *kwResults, int kwMax, int *kwCount,
                    void *synResults, int synMax, int *synCount)
 {
@@ -133,6 +134,7 @@ int GetKWsFromText(const char *text, KWResults *kwResults, int kwMax, int *kwCou
     MYSQL_ROW row;
     *kwCount = 0;
     *synCount = 0;
+    memset(kwResults, 0, kwMax * sizeof(*kwResults));
     if (db == NULL || text == NULL || mysql_query(db, "SELECT KW FROM KEYDICT") || (rows = mysql_store_result(db)) == NULL)
         return 0;
     while ((row = mysql_fetch_row(rows)) != NULL && *kwCount < kwMax)
@@ -141,7 +143,6 @@ int GetKWsFromText(const char *text, KWResults *kwResults, int kwMax, int *kwCou
         if (hits > 0)
         {
             KWResults *result = &kwResults[(*kwCount)++];
-            memset(result, 0, sizeof(*result));
             strncpy(result->szKW, row[0], sizeof(result->szKW) - 1);
             result->nThisHitCount = hits;
         }

@@ -21,10 +21,10 @@ namespace WSImport.Tests
         public void PersonsAreAddedWithTheirDetailRows()
         {
             Db.Execute("INSERT INTO COMPANY (ID, NAME) VALUES (42, 'Acme')");
-            string file = Db.CsvFile("LASTNAME,FIRSTNAME,EMAIL1,EMAIL2,PHONE,UDFSHOE_SIZE,PERKEY1,RESTEXT,NOTES,COMNAME",
-                                     "Smith,Jane,jane@example.com,JANE@example.com,(617) 555-1234 x12,9,java,Ten years of SQL and sql tuning,Met at the fair,Acme",
-                                     "Jones,Bob,bob@example.com,,617-555-9999,,,,,NewCo",
-                                     "Brown,Al,,,,,,,,");
+            string file = Db.CsvFile("LASTNAME,FIRSTNAME,EMAIL1,EMAIL2,PHONE,UDFSHOE_SIZE,UDFHIRED,PERKEY1,RESTEXT,NOTES,COMNAME",
+                                     "Smith,Jane,jane@example.com,JANE@example.com,(617) 555-1234 x12,9,03/01/2025,java,Ten years of SQL and sql tuning for payroll,Met at the fair,Acme",
+                                     "Jones,Bob,bob@example.com,,617-555-9999,,2024-11-15,,Java developer,,NewCo",
+                                     "Brown,Al,,,,,,,,,");
 
             InputTotalResults results = Import(file, new ImportProcessingOptions(), out List<int> persons, out List<int> companies);
 
@@ -44,9 +44,11 @@ namespace WSImport.Tests
                          Db.Rows("SELECT ID, ENTITYTYPE, NUMBERTYPE, AREACODE, LOCALNUMBER, EXTENSION FROM PHONENUMBERS ORDER BY ID"));
             Assert.Equal(new[] { "101|Smith, Jane|6175551234", "102|Jones, Bob|6175559999" },
                          Db.Rows("SELECT ID, WSNAME, CALLERIDNUMBER FROM CALLERIDLOOKUP ORDER BY ID"));
-            Assert.Equal(new[] { "1|101|$PER$|9" }, Db.Rows("SELECT UDFID, UDFENTID, UDFENTITYTYPE, UDFSTRING FROM UDFDATA"));
-            Assert.Equal(new[] { "101|1|Ten years of SQL and sql tuning" }, Db.Rows("SELECT ID, ISPRIMARY, RESTEXT FROM RESTEXT"));
-            Assert.Equal(new[] { "101|JAVA|0", "101|SQL|2" }, Db.Rows("SELECT ID, KW, HITS FROM PERKEY ORDER BY KW"));
+            Assert.Equal(new[] { "1|101|$PER$|9" }, Db.Rows("SELECT UDFID, UDFENTID, UDFENTITYTYPE, UDFSTRING FROM UDFDATA WHERE UDFSTRING IS NOT NULL"));
+            Assert.Equal(new[] { "2|101|2025|3|1", "2|102|2024|11|15" },
+                         Db.Rows("SELECT UDFID, UDFENTID, YEAR(UDFDATE), MONTH(UDFDATE), DAY(UDFDATE) FROM UDFDATA WHERE UDFDATE IS NOT NULL ORDER BY UDFENTID"));
+            Assert.Equal(new[] { "101|1|Ten years of SQL and sql tuning for payroll", "102|1|Java developer" }, Db.Rows("SELECT ID, ISPRIMARY, RESTEXT FROM RESTEXT ORDER BY ID"));
+            Assert.Equal(new[] { "101|JAVA|0", "101|PAYROLL|1", "101|SQL|2", "102|JAVA|1" }, Db.Rows("SELECT ID, KW, HITS FROM PERKEY ORDER BY ID, KW"));
             Assert.Contains("0001 \"Smith, Jane\"", File.ReadAllText(new WSCommon.WSLogFile("WSImport.Importer.Processing").MyAppsLogFilePathAndName));
         }
 
