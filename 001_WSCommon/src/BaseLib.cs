@@ -22,7 +22,7 @@ namespace WSCommon
 			if( string.IsNullOrEmpty( strRegExPattern ) )
 			{
 				System.Text.StringBuilder sbRegExPattern = new System.Text.StringBuilder();
-				sbRegExPattern.Append( @"(?:\s{2,}|\s|' '" );
+				sbRegExPattern.Append( @"(?:\s{2,}|\s" );
 				for(int i = 1; i < 33; i++ )
 				{
 					sbRegExPattern.Append( @"|\x" );

@@ -227,13 +227,15 @@ namespace WSCommon
 
          // Each write opens, appends and closes the file, so no handle stays open between calls.
          // An IO failure here propagates to the caller.
-         TextWriter LogFileStreamWriter = File.AppendText(LogFilePathAndName);
+         using (TextWriter LogFileStreamWriter = File.AppendText(LogFilePathAndName))
+         {
 
-         string MsgToLog = "\r\n" + DividerLine + "\r\n";
-         LogFileStreamWriter.Write(MsgToLog);
+            string MsgToLog = "\r\n" + DividerLine + "\r\n";
+            LogFileStreamWriter.Write(MsgToLog);
 
-         LogFileStreamWriter.Flush();
-         LogFileStreamWriter.Close();
+            LogFileStreamWriter.Flush();
+            LogFileStreamWriter.Close();
+         }
 
       } // WriteDividerLineToLogFile
 
@@ -244,11 +246,13 @@ namespace WSCommon
       {
          if (LogFilePathAndName == null) return;
 
-         TextWriter LogFileStreamWriter = File.AppendText(LogFilePathAndName);
-         LogFileStreamWriter.Write("\r\n");
+         using (TextWriter LogFileStreamWriter = File.AppendText(LogFilePathAndName))
+         {
+            LogFileStreamWriter.Write("\r\n");
 
-         LogFileStreamWriter.Flush();
-         LogFileStreamWriter.Close();
+            LogFileStreamWriter.Flush();
+            LogFileStreamWriter.Close();
+         }
 
       } // WriteBlankLineToLogFile
 
@@ -262,18 +266,20 @@ namespace WSCommon
       {
          if (LogFilePathAndName == null) return;
 
-         TextWriter LogFileStreamWriter = File.AppendText(LogFilePathAndName);
+         using (TextWriter LogFileStreamWriter = File.AppendText(LogFilePathAndName))
+         {
          
-         // Same layout as a timestamped WriteMsgToLogFile entry, but with a "******" marker so
-         // startup milestones stand out.
-         string MsgToLog =       DateTime.Now.ToShortDateString() + " " 
-                               + DateTime.Now.ToLongTimeString() + " " 
-                               + PrivateProgramName + ": ****** "
-                               + logmsg + "\r\n";
-         LogFileStreamWriter.Write(MsgToLog);
+            // Same layout as a timestamped WriteMsgToLogFile entry, but with a "******" marker so
+            // startup milestones stand out.
+            string MsgToLog =       DateTime.Now.ToShortDateString() + " " 
+                                  + DateTime.Now.ToLongTimeString() + " " 
+                                  + PrivateProgramName + ": ****** "
+                                  + logmsg + "\r\n";
+            LogFileStreamWriter.Write(MsgToLog);
 
-         LogFileStreamWriter.Flush();
-         LogFileStreamWriter.Close();
+            LogFileStreamWriter.Flush();
+            LogFileStreamWriter.Close();
+         }
 
       } // WriteStartupMsgToLogFile
 
@@ -303,24 +309,26 @@ namespace WSCommon
          if (logmsg == null)
             logmsg = string.Empty;
 
-         TextWriter LogFileStreamWriter = File.AppendText(LogFilePathAndName);
-
-         if (drawline == true)
-            LogFileStreamWriter.Write("\r\n" + DividerLine + "\r\n");
-
-         if (timestamp == true)
+         using (TextWriter LogFileStreamWriter = File.AppendText(LogFilePathAndName))
          {
-            LogFileStreamWriter.Write( DateTime.Now.ToShortDateString() + " " 
-                                       + DateTime.Now.ToLongTimeString() + " " + PrivateProgramName + ":    "
-                                       + logmsg + "\r\n");
-         }
-         else
-         {
-            LogFileStreamWriter.Write(logmsg + "\r\n");
-         }
 
-         LogFileStreamWriter.Flush();
-         LogFileStreamWriter.Close();
+            if (drawline == true)
+               LogFileStreamWriter.Write("\r\n" + DividerLine + "\r\n");
+
+            if (timestamp == true)
+            {
+               LogFileStreamWriter.Write( DateTime.Now.ToShortDateString() + " " 
+                                          + DateTime.Now.ToLongTimeString() + " " + PrivateProgramName + ":    "
+                                          + logmsg + "\r\n");
+            }
+            else
+            {
+               LogFileStreamWriter.Write(logmsg + "\r\n");
+            }
+
+            LogFileStreamWriter.Flush();
+            LogFileStreamWriter.Close();
+         }
 
       } // WriteMsgToLogFile
 

@@ -18,8 +18,9 @@ namespace WSCommon
     //
     // -----  Kernel32.dll functions
     //
-    [DllImport("kernel32.dll")]
-    public static extern UInt32 GetLastError();
+    // The runtime itself may call Windows between a P/Invoke and a later GetLastError P/Invoke,
+    // so the error saved by a SetLastError = true import is read from the marshaller instead.
+    public static UInt32 GetLastError() { return (UInt32)Marshal.GetLastWin32Error(); }
 
     //
     // -----  user32.dll functions
@@ -38,10 +39,10 @@ namespace WSCommon
     public static extern UInt32 GlobalAddAtomA(String sAtom);
 
     /// <summary>
-    /// Declared with a C# long, which is 64 bits, while the atom it takes is 16 bits.
+    /// The atom it takes is 16 bits.
     /// </summary>
     [DllImport("Kernel32.dll")]
-    public static extern int GlobalDeleteAtom(long nAtom);
+    public static extern int GlobalDeleteAtom(UInt16 nAtom);
 
     [DllImport("user32.dll")]
     public static extern bool IsWindow(IntPtr hWnd);
@@ -388,12 +389,12 @@ namespace WSCommon
       // still logs the whole chain.
       Exception baseException = e.GetBaseException();
 
-      // TargetSite can be null, for example on an exception that was never thrown, and then
-      // mb.DeclaringType throws inside the handler itself.
+      // TargetSite can be null, for example on an exception that was never thrown; the class
+      // and name are then left empty.
       System.Reflection.MethodBase mb = baseException.TargetSite;
 
       string smb = string.Format("Method Class.Name: {0}.{1}",
-          mb.DeclaringType.ToString(), mb.Name);
+          mb?.DeclaringType, mb?.Name);
 
       string output = String.Format("\r\n\r\n{0}\r\n{1}\r\n", smb, e.ToString());
 
@@ -409,14 +410,16 @@ namespace WSCommon
       { return; }
 
       // Does nothing until InitializeWorkingDirsAndLogFile has set the log path.
-      TextWriter tw = File.AppendText(LogFilePathAndName);
+      using (TextWriter tw = File.AppendText(LogFilePathAndName))
+      {
 
-      string s = "\r\n" + DividerLine + "\r\n";
+        string s = "\r\n" + DividerLine + "\r\n";
 
-      tw.Write(s);
+        tw.Write(s);
 
-      tw.Flush();
-      tw.Close();
+        tw.Flush();
+        tw.Close();
+      }
     }
 
     // =====================================================================
@@ -425,12 +428,14 @@ namespace WSCommon
       if (LogFilePathAndName == null)
       { return; }
 
-      TextWriter tw = File.AppendText(LogFilePathAndName);
+      using (TextWriter tw = File.AppendText(LogFilePathAndName))
+      {
 
-      tw.Write("\r\n");
+        tw.Write("\r\n");
 
-      tw.Flush();
-      tw.Close();
+        tw.Flush();
+        tw.Close();
+      }
     }
 
     // =====================================================================
@@ -439,21 +444,23 @@ namespace WSCommon
       if (LogFilePathAndName == null)
       { return; }
 
-      TextWriter tw = File.AppendText(LogFilePathAndName);
+      using (TextWriter tw = File.AppendText(LogFilePathAndName))
+      {
 
-      string s;
+        string s;
 
-      // Date and time come from two separate Now reads, so a write made across midnight can pair
-      // one day's date with the next day's time.
-      s = System.DateTime.Now.ToShortDateString() + " " +
-          System.DateTime.Now.ToLongTimeString() + " " +
-          PrivateProgramName + ": ****** " +
-          logmsg + "\r\n";
+        // Date and time come from two separate Now reads, so a write made across midnight can pair
+        // one day's date with the next day's time.
+        s = System.DateTime.Now.ToShortDateString() + " " +
+            System.DateTime.Now.ToLongTimeString() + " " +
+            PrivateProgramName + ": ****** " +
+            logmsg + "\r\n";
 
-      tw.Write(s);
+        tw.Write(s);
 
-      tw.Flush();
-      tw.Close();
+        tw.Flush();
+        tw.Close();
+      }
     }
 
     // =====================================================================
@@ -481,26 +488,28 @@ namespace WSCommon
 
       // Each call opens, appends and closes the file. Writes from several threads at once are not
       // serialized, and an IO failure here goes back to the caller.
-      TextWriter tw = File.AppendText(LogFilePathAndName);
+      using (TextWriter tw = File.AppendText(LogFilePathAndName))
+      {
 
-      if (drawline == true)
-      {
-        tw.Write("\r\n" + DividerLine + "\r\n");
-      }
-      if (timestamp == true)
-      {
-        tw.Write(System.DateTime.Now.ToShortDateString() + " " +
-            System.DateTime.Now.ToLongTimeString() + " " +
-            PrivateProgramName + ":    " +    // 4 blanks indent
-            logmsg + "\r\n");
-      }
-      else
-      {
-        tw.Write(logmsg + "\r\n");
-      }
+        if (drawline == true)
+        {
+          tw.Write("\r\n" + DividerLine + "\r\n");
+        }
+        if (timestamp == true)
+        {
+          tw.Write(System.DateTime.Now.ToShortDateString() + " " +
+              System.DateTime.Now.ToLongTimeString() + " " +
+              PrivateProgramName + ":    " +    // 4 blanks indent
+              logmsg + "\r\n");
+        }
+        else
+        {
+          tw.Write(logmsg + "\r\n");
+        }
 
-      tw.Flush();
-      tw.Close();
+        tw.Flush();
+        tw.Close();
+      }
     }
 
     //     --------------------------------------------------------
@@ -951,7 +960,7 @@ namespace WSCommon
 
           Microsoft.Win32.RegistryKey NewKey = null;
 
-          // Reads only HKEY_CURRENT_USER. The key is never disposed.
+          // Reads only HKEY_CURRENT_USER. The key is closed once its value is read.
           NewKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(sSubKey);
 
           // A missing key returns an empty string and not null, so callers test for an empty
@@ -986,6 +995,8 @@ namespace WSCommon
             // A value of any registry type is turned into text with ToString.
             sWnSrchDir = Value.ToString();
           }
+
+          NewKey.Close();
         }
       }
       catch (Exception e) { throw e; }
@@ -1049,6 +1060,8 @@ namespace WSCommon
             }
           }
         }
+
+        NewKey.Close();
       }
       catch (Exception e) { throw e; }
 
@@ -1115,19 +1128,18 @@ namespace WSCommon
 
       try
       {
-        // Remainder of the signed elapsed seconds; C# % keeps the dividend's sign, so a test time
-        // before the base gives a value in (-period, 0]. Example: period 86400, test 90 s after
-        // base gives 90; 100 s before gives -100.
-        long TotalSeconds = (long)(DateTimeToTest - BaseDateTime).TotalSeconds % RecurringPeriodSeconds;
+        // Remainder of the signed elapsed seconds, moved into [0, period): C# % keeps the
+        // dividend's sign, so the period is added before the second %. Example: period 86400,
+        // test 90 s after base gives 90; 100 s before gives 86300.
+        long TotalSeconds = ((long)(DateTimeToTest - BaseDateTime).TotalSeconds % RecurringPeriodSeconds + RecurringPeriodSeconds) % RecurringPeriodSeconds;
 
         // A positive remainder past the window is folded to its distance from the next period
         // start. Example: period 86400, window 60, remainder 86370 becomes 30, which passes as 30
         // s early.
         TotalSeconds = (TotalSeconds > PlusMinusSeconds) ? RecurringPeriodSeconds - TotalSeconds : TotalSeconds;
 
-        // Abs takes care of the negative remainders left by test times before the base; the
-        // comparison is strict, so a distance exactly equal to PlusMinusSeconds is not a match. A
-        // RecurringPeriodSeconds of zero makes the % above throw DivideByZeroException.
+        // The comparison is strict, so a distance exactly equal to PlusMinusSeconds is not a
+        // match. A RecurringPeriodSeconds of zero makes the % above throw DivideByZeroException.
         return (Math.Abs(TotalSeconds) < PlusMinusSeconds);
       }
       catch (Exception e) { throw e; }

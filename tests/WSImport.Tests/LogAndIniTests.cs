@@ -64,5 +64,18 @@ namespace WSImport.Tests
             Assert.Equal("", ini.IniReadValue("Import", "Folder"));
             Assert.Equal(new[] { "[Other]" }, File.ReadAllLines(path));
         }
+
+        [Fact]
+        public void ErrorLogTakesUnthrownErrorsAndRecurringTimesMatchOnBothSides()
+        {
+            WSErrLog.InitializeWorkingDirsAndLogFile("WSImport.Importer.Error");
+            WSErrLog.ExceptionHandler(new Exception("Libraries not loaded"));
+            Assert.Contains("Libraries not loaded", File.ReadAllText(WSErrLog.MyAppsLogFilePathAndName));
+
+            DateTime baseTime = new DateTime(2026, 1, 2, 8, 0, 0);
+            Assert.True(WSDateTime.DateTimesRoughlyEqual(baseTime, baseTime.AddDays(-1).AddSeconds(5), 60, 86400));
+            Assert.True(WSDateTime.DateTimesRoughlyEqual(baseTime, baseTime.AddDays(2).AddSeconds(-30), 60, 86400));
+            Assert.False(WSDateTime.DateTimesRoughlyEqual(baseTime, baseTime.AddSeconds(-100), 60, 86400));
+        }
     }
 }
