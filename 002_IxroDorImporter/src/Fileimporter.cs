@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 using System.Reflection;
 using System.IO;
@@ -477,6 +478,10 @@ namespace IxroDor.Importer
                 _udfPersonsRecords.Clear();
                 _udfCompanyRecords.Clear();
                 _resTextPersonsRecords.Clear();
+                _perKeyWordRecords.Clear();
+                _comKeyWordRecords.Clear();
+                _notesPersonsRecords.Clear();
+                _notesCompanyRecords.Clear();
 
                 foreach (DBColumn col in _personsDBTableColumns.ColumnsData)
                 {
@@ -660,7 +665,7 @@ namespace IxroDor.Importer
                                      || colHeaderCompanyUpperCase.StartsWith(htmlRUDFCOM))
                             {
                                 string udfName = string.Empty;
-                                if (colHeaderCompanyUpperCase.StartsWith(htmlRUDF))
+                                if (!colHeaderCompanyUpperCase.StartsWith(htmlRUDFCOM))
                                 {
                                     udfName = GetUDFFieldNameFromUpperCaseHeader(colHeaderCompanyUpperCase, htmlRUDF.Length);
                                 }
@@ -1123,7 +1128,7 @@ namespace IxroDor.Importer
                     // No hits - no action taken
                     return 0;
                 }
-                foreach (KWResults kw in _kwResults)
+                foreach (KWResults kw in _kwResults.Take(cntKW))
                 {
                     if (!kwItemCollection.Contains(kw.szKW))
                     {
@@ -1212,7 +1217,7 @@ namespace IxroDor.Importer
                 }
                 // Only keywords newly added from columns are counted, not those already taken from
                 // resume text.
-                _inputRowResults.CountColumnKeyWordsAdded = numAddedColumnKeyWords;
+                _inputRowResults.CountColumnKeyWordsAdded += numAddedColumnKeyWords;
                 _msgLogDetail.AppendFormat(", Column Key Words: {0}", numAddedColumnKeyWords);
 
                 return true;
@@ -2575,7 +2580,7 @@ namespace IxroDor.Importer
                 // until the import runs. The encoding and CSV settings must match the ones used in
                 // ImportFileCSVBackground, or the preview would show different headers than the
                 // import uses.
-                using (CsvReader csv = new CsvReader(new StreamReader(fileName, Encoding.UTF7), true, _importProcessingOptions.CsvDelimiter, _importProcessingOptions.CsvQuote, _importProcessingOptions.CsvEscape, _importProcessingOptions.CsvComment, _importProcessingOptions.CsvTrimSpaces, _importProcessingOptions.CsvBufferSize))
+                using (CsvReader csv = new CsvReader(new StreamReader(fileName, Encoding.Default), true, _importProcessingOptions.CsvDelimiter, _importProcessingOptions.CsvQuote, _importProcessingOptions.CsvEscape, _importProcessingOptions.CsvComment, _importProcessingOptions.CsvTrimSpaces, _importProcessingOptions.CsvBufferSize))
                 {
                     int fCountProper = csv.FieldCount;
                     if (!csv.HasHeaders)
@@ -2690,7 +2695,7 @@ namespace IxroDor.Importer
                     throw new Exception("Unable to Initialize/Login WSParse.dll (" + rc.ToString() + ")");
                 }
 
-                using (LumenWorks.Framework.IO.Csv.CsvReader csv = new CsvReader(new StreamReader(fileName, Encoding.UTF7), true, _importProcessingOptions.CsvDelimiter, _importProcessingOptions.CsvQuote, _importProcessingOptions.CsvEscape, _importProcessingOptions.CsvComment, _importProcessingOptions.CsvTrimSpaces, _importProcessingOptions.CsvBufferSize))
+                using (LumenWorks.Framework.IO.Csv.CsvReader csv = new CsvReader(new StreamReader(fileName, Encoding.Default), true, _importProcessingOptions.CsvDelimiter, _importProcessingOptions.CsvQuote, _importProcessingOptions.CsvEscape, _importProcessingOptions.CsvComment, _importProcessingOptions.CsvTrimSpaces, _importProcessingOptions.CsvBufferSize))
                 {
                     // Missing fields become null - checked per row
                     csv.MissingFieldAction = MissingFieldAction.ReplaceByNull;

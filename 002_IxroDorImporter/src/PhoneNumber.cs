@@ -253,15 +253,14 @@ namespace IxroDor.Importer
                     {
                         if (_defaults.PrefixFromLeft)
                         {
-                            // The tail always starts at index 3 rather than at the prefix length;
-                            // these agree only while PrefixLen is 3.
-                            formattedPhone.AppendFormat("{0}{1}{2}", localNumber.Substring(0, _defaults.PrefixLen), _defaults.LocNumPuncChars, localNumber.Substring(3));
+                            // The tail starts right after the prefix.
+                            formattedPhone.AppendFormat("{0}{1}{2}", localNumber.Substring(0, _defaults.PrefixLen), _defaults.LocNumPuncChars, localNumber.Substring(_defaults.PrefixLen));
                         }
                         else
                         {
-                            // Example with "5551234": the head is "5555" (7 minus 3 characters),
-                            // and the tail still starts at index 3, giving "5555-1234".
-                            formattedPhone.AppendFormat("{0}{1}{2}", localNumber.Substring(0, localNumber.Length - _defaults.PrefixLen), _defaults.LocNumPuncChars, localNumber.Substring(3));
+                            // Example with "5551234" and a prefix length of 4: the head is "555"
+                            // (7 minus 4 characters) and the tail the last 4, giving "555-1234".
+                            formattedPhone.AppendFormat("{0}{1}{2}", localNumber.Substring(0, localNumber.Length - _defaults.PrefixLen), _defaults.LocNumPuncChars, localNumber.Substring(localNumber.Length - _defaults.PrefixLen));
                         }
                     }
                     else
@@ -381,12 +380,10 @@ namespace IxroDor.Importer
                         if (WSString.StripLeadingWhiteSpace(ref phoneNumberString) > 0)
                         {
                             posn = phoneNumberString.ToString().IndexOf(_defaults.DescLeadChar);
-                            // Only a marker found somewhere in the remainder triggers removal, and
-                            // what is removed is always the leading characters, not the marker's
-                            // own position.
+                            // A marker found somewhere in the remainder is removed where it stands.
                             if (posn >= 0)
                             {
-                                phoneNumberString.Remove(0, _defaults.DescLeadChar.Length);
+                                phoneNumberString.Remove(posn, _defaults.DescLeadChar.Length);
                             }
 
                             desc = phoneNumberString.ToString();

@@ -247,9 +247,10 @@ namespace IxroDor.Importer
                 return -1;
             }
             int id = 0;
-            // The UPDATE runs before the SELECT in the same batch, so the value returned has
-            // already been claimed. The table name is concatenated into the SQL, so it must come
-            // from code, not from input.
+            // The UPDATE runs before the SELECT in the same transaction, which holds the counter
+            // row until the commit, so the value returned has already been claimed by this caller
+            // alone. The table name is concatenated into the SQL, so it must come from code, not
+            // from input.
             string workString = "UPDATE " + IDTableName + " SET ID = ID + 1;\n\nSELECT ID FROM " + IDTableName;
             using (SqlConnection conn = new SqlConnection(connString))
             {
@@ -257,9 +258,11 @@ namespace IxroDor.Importer
                 {
                     SqlCommand sqlCmd = new SqlCommand(workString, conn);
                     conn.Open();
+                    sqlCmd.Transaction = conn.BeginTransaction();
                     // The cast assumes the ID column is an int; a missing row gives null and the
                     // cast throws.
                     id = (int) sqlCmd.ExecuteScalar();
+                    sqlCmd.Transaction.Commit();
                 }
                 catch (Exception Ex)
                 {

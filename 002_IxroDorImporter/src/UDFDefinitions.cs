@@ -51,9 +51,7 @@ namespace IxroDor.Importer
                         if (!reader.IsDBNull(12)) { item.DataFormat = reader.GetInt32(12); }
                         if (!reader.IsDBNull(13)) { item.DateDfltUseSysdate = reader.GetInt32(13); }
                         if (!reader.IsDBNull(14)) { item.DefaultValue = reader.GetString(14); }
-                        // The stored value is not read: any non-null DEFAULTFLOAT sets zero, and a
-                        // null leaves the field at its initial zero as well.
-                        if (!reader.IsDBNull(15)) { item.DefaultFloat = 0f; }
+                        if (!reader.IsDBNull(15)) { item.DefaultFloat = Convert.ToSingle(reader.GetValue(15)); }
                         if (!reader.IsDBNull(16)) { item.DefaultDecimal = reader.GetDecimal(16); }
                         if (!reader.IsDBNull(17)) { item.DefaultDate = reader.GetDateTime(17); }
                         if (!reader.IsDBNull(18)) { item.FieldPicture = reader.GetString(18); }

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using IxroDor.Importer;
 using Xunit;
 
@@ -22,7 +26,7 @@ namespace WSImport.Tests
         {
             Db.Execute("INSERT INTO COMPANY (ID, NAME) VALUES (42, 'Acme')");
             string file = Db.CsvFile("LASTNAME,FIRSTNAME,EMAIL1,EMAIL2,PHONE,UDFSHOE_SIZE,UDFHIRED,PERKEY1,RESTEXT,NOTES,COMNAME",
-                                     "Smith,Jane,jane@example.com,JANE@example.com,(617) 555-1234 x12,9,03/01/2025,java,Ten years of SQL and sql tuning for payroll,Met at the fair,Acme",
+                                     "Smith,Jane,jane@example.com,JANE@example.com,(617) 555-1234 x12,9,03/01/2025,java,Ten years of SQL and sql tuning for payroll,Met at the fair +1,Acme",
                                      "Jones,Bob,bob@example.com,,617-555-9999,,2024-11-15,,Java developer,,NewCo",
                                      "Brown,Al,,,,,,,,,");
 
@@ -30,12 +34,13 @@ namespace WSImport.Tests
 
             Assert.True(string.IsNullOrEmpty(results.LastErrorMessage), results.LastErrorMessage);
             Assert.Equal(3, results.RecordsRead);
+            Assert.Equal(3, results.RowResults.CountRestextKeyWordsAdded);
             Assert.Equal(3, results.RowResults.CountPersonsAddedToDatabase);
             Assert.Equal(new[] { 101, 102, 103 }, persons);
             Assert.Equal(new[] { 501 }, companies);
             Assert.Equal(101, results.FirstIDAssignedToPerson);
             Assert.Equal(103, results.LastIDAssignedToPerson);
-            Assert.Equal(new[] { "101|Smith|Jane|Jane|42|Active|1|wsuser|Met at the fair", "102|Jones|Bob|Bob|501|Active|1|wsuser|", "103|Brown|Al|Al||Active|1|wsuser|" },
+            Assert.Equal(new[] { "101|Smith|Jane|Jane|42|Active|1|wsuser|Met at the fair +1", "102|Jones|Bob|Bob|501|Active|1|wsuser|", "103|Brown|Al|Al||Active|1|wsuser|" },
                          Db.Rows("SELECT ID, LASTNAME, FIRSTNAME, SALUTATION, COMID, STATUS, CATEGORY, STAFF_REP, NOTES FROM PERSONS ORDER BY ID"));
             Assert.Equal(new[] { "42|Acme", "501|NewCo" }, Db.Rows("SELECT ID, NAME FROM COMPANY ORDER BY ID"));
             Assert.Equal(new[] { "101|0|jane@example.com|Email 1", "102|0|bob@example.com|Email 1" },
@@ -50,6 +55,19 @@ namespace WSImport.Tests
             Assert.Equal(new[] { "101|1|Ten years of SQL and sql tuning for payroll", "102|1|Java developer" }, Db.Rows("SELECT ID, ISPRIMARY, RESTEXT FROM RESTEXT ORDER BY ID"));
             Assert.Equal(new[] { "101|JAVA|0", "101|PAYROLL|1", "101|SQL|2", "102|JAVA|1" }, Db.Rows("SELECT ID, KW, HITS FROM PERKEY ORDER BY ID, KW"));
             Assert.Contains("0001 \"Smith, Jane\"", File.ReadAllText(new WSCommon.WSLogFile("WSImport.Importer.Processing").MyAppsLogFilePathAndName));
+        }
+
+        [Fact]
+        public void NewIDsStayUniqueWhenImportsAskAtOnce()
+        {
+            MethodInfo getNewID = typeof(FileImporter).Assembly.GetType("IxroDor.Importer.SqlHandling").GetMethod("GetNewDBEntityID");
+            ConcurrentBag<int> ids = new ConcurrentBag<int>();
+            Parallel.For(0, 4, caller =>
+            {
+                for (int i = 0; i < 50; i++)
+                    ids.Add((int)getNewID.Invoke(null, new object[] { Db.Login.ToString(), "PERSONS_ID" }));
+            });
+            Assert.Equal(Enumerable.Range(101, 200), ids.OrderBy(id => id));
         }
 
         [Fact]

@@ -151,12 +151,17 @@ namespace WSImport.Tests
         [Fact]
         public void SynchronousImportReturnsTotalsAndTheLog()
         {
-            string log = null;
-            InputTotalResults results = new FileImporter(Db.Login).ImportFileCSV(Db.CsvFile("LASTNAME,FIRSTNAME", "Smith,Jane"), new ImportProcessingOptions(), ref log);
+            string log = null, message = null;
+            ColumnDisplayItems items = null;
+            string file = Db.CsvFile("LASTNAME,FIRSTNAME,NOTES", "Smith,Jane,Met at the fair");
+            FileImporter importer = new FileImporter(Db.Login);
+            Assert.True(importer.CheckFileAndGetColumnDisplayInfoCSV(file, new ImportProcessingOptions(), ref items, ref message), message);
+            InputTotalResults results = importer.ImportFileCSV(file, new ImportProcessingOptions(), ref log);
 
             Assert.Equal(1, results.RowResults.CountPersonsAddedToDatabase);
             Assert.Contains("0001 \"Smith, Jane\" ID# 101", log);
             Assert.Contains("Transaction Committed.", log);
+            Assert.Equal("Met at the fair", Db.Scalar("SELECT NOTES FROM PERSONS"));
         }
     }
 }
