@@ -397,9 +397,11 @@ namespace WSImport
                 XmlSerializer serializer = new XmlSerializer(_importProcessingOptions.GetType());
                 string filePath = Path.Combine(WSErrLog.GetIxroDorAppDataDirectoryPath(), _importProcessingOptionsFileName);
 
-                Stream stream = File.Create(filePath);
-                serializer.Serialize(stream, importProcessingOptions);
-                stream.Close();
+                using (Stream stream = File.Create(filePath))
+                {
+                    serializer.Serialize(stream, importProcessingOptions);
+                    stream.Close();
+                }
 
                 MessageBox.Show(this, "Settings Saved!", "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
@@ -419,11 +421,13 @@ namespace WSImport
                     return new ImportProcessingOptions();
 
                 XmlSerializer serializer = new XmlSerializer(typeof(ImportProcessingOptions));
-                Stream stream = File.Open(filePath, FileMode.Open, FileAccess.Read);
-                ImportProcessingOptions importProcessingOptions = (ImportProcessingOptions)serializer.Deserialize(stream);
-                stream.Close();
+                using (Stream stream = File.Open(filePath, FileMode.Open, FileAccess.Read))
+                {
+                    ImportProcessingOptions importProcessingOptions = (ImportProcessingOptions)serializer.Deserialize(stream);
+                    stream.Close();
 
-                return importProcessingOptions;
+                    return importProcessingOptions;
+                }
             }
             catch (Exception ex)
             {
@@ -549,6 +553,7 @@ namespace WSImport
         private void buttonDefaultSettings_Click(object sender, EventArgs e)
         {
             _importProcessingOptions = new ImportProcessingOptions();  //   user wants stock settings returned
+            LoadImportProcessingOptionsToWindow();
 
             if (DialogResult.Yes == MessageBox.Show(this, "The default import processing options have been restored.\n\nDo you also want to overwrite the previous settings file now?", "IxroDor File Import", MessageBoxButtons.YesNo, MessageBoxIcon.Question))
                 SaveIPOToLocalAppDataXMLFile(_importProcessingOptions);
@@ -589,6 +594,7 @@ namespace WSImport
             // The file name without its extension is sent as the identifier, and the whole file is
             // sent in one call. The (int) cast limits this to files under 2 GB.
             string serviceResponse = localWIService.SubmitFile(Path.GetFileNameWithoutExtension(textBoxSelectedFileName.Text), reader.ReadBytes((int)fileLength));
+            reader.Close();
             if (serviceResponse == "OK")
                 MessageBox.Show(this, "File successfully submitted!", "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Information);
             else
@@ -632,7 +638,7 @@ namespace WSImport
                     if ((_lastFileNamePassed != textBoxSelectedFileName.Text) ||
                         (String.IsNullOrEmpty(_lastFileNamePassed)))        // reject if screen inputs changed
                     {
-                        statusStrip1.Text = "Select File";
+                        toolStripLabelProcessingStatus.Text = "Select File";
                         buttonImport.Text = _importButtonOpenFileLabel;
                         MessageBox.Show(this, "File Path/Name has changed since Column Display Info was last retreived.\r\n\r\nPlease re-select file.", "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     }
@@ -829,9 +835,10 @@ namespace WSImport
                 if (toolStripProgressBar1.Visible)
                     toolStripProgressBar1.Visible = false;
 
-                // Totals are shown only when the worker returned an InputTotalResults; a null or
-                // other result skips them.
-                if ((e.Result != null) && (e.Result is InputTotalResults))
+                // Totals are shown only when the worker returned an InputTotalResults; a worker
+                // that failed or was cancelled has no Result to read, and a null or other result
+                // skips them.
+                if ((e.Error == null) && !e.Cancelled && (e.Result != null) && (e.Result is InputTotalResults))
                 {
                     InputTotalResults inputTotalResults = (InputTotalResults)e.Result;
                     DisplayFinalResults(inputTotalResults);
@@ -840,8 +847,7 @@ namespace WSImport
                     // wording on either side stops this box from appearing.
                     if (inputTotalResults.LastErrorMessage == "Processing cancelled by user!")
                         MessageBox.Show(this, "Processing Cancelled by User", "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-
-                    if (!String.IsNullOrEmpty(inputTotalResults.LastErrorMessage))
+                    else if (!String.IsNullOrEmpty(inputTotalResults.LastErrorMessage))
                         MessageBox.Show(this, String.Format("Processing ended unexpectedly at record {0}!\r\n\r\n{1}", inputTotalResults.RecordsRead, inputTotalResults.LastErrorMessage), "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
 
@@ -1313,7 +1319,7 @@ namespace WSImport
                     Exception baseException = ex.GetBaseException();
                     System.Reflection.MethodBase methodBase = baseException.TargetSite;
 
-                    string classMethodInfo = String.Format("Method Class.Name: {0}.{1}\n", methodBase.DeclaringType.ToString(), methodBase.Name);
+                    string classMethodInfo = String.Format("Method Class.Name: {0}.{1}\n", methodBase?.DeclaringType, methodBase?.Name);
                     string message = string.Format("{0} {1}{2}", classMethodInfo, ex.Message, extraMessageAttached);
 
                     MessageBox.Show(message, "IxroDor File Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

@@ -92,10 +92,17 @@ namespace WSImport.Tests
                     Assert.InRange(added, 1, 199);
                     Assert.Equal(added, (int)Db.Scalar("SELECT COUNT(*) FROM PERSONS"));
                     Assert.Equal(added, (int)Db.Scalar("SELECT COUNT(*) FROM EMAILADDRESSES"));
+
+                    // A worker that fails leaves the window ready for the next file.
+                    Ui.Get<BackgroundWorker>(browser, "backgroundFileImport").DoWork += (sender, e) => throw new IOException("Disk full");
+                    PreviewAndImport(browser, Db.CsvFile("LASTNAME,FIRSTNAME", "Smith,Jane"));
+                    Assert.True(Ui.Get<Button>(browser, "buttonImport").Enabled);
+                    Assert.Equal("Open File", Ui.Get<Button>(browser, "buttonImport").Text);
                 }
             });
             Assert.Contains("Processing Cancelled by User", Ui.Shown);
-            Assert.Contains(Ui.Shown, text => text.StartsWith("Processing ended unexpectedly at record") && text.Contains("Processing cancelled by user!"));
+            Assert.DoesNotContain(Ui.Shown, text => text.StartsWith("Processing ended unexpectedly at record"));
+            Assert.Contains("Disk full", Ui.Shown);
         }
     }
 }
