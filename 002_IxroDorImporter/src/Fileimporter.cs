@@ -1820,7 +1820,7 @@ namespace IxroDor.Importer
                     }
                     if (!String.IsNullOrEmpty(valueOut))
                     {
-                        if (col.Name == "COMZIP")
+                        if (col.Name == "ZIP" || col.Name == "COMZIP")
                         {
                             valueOut = ZipCodeCheckAndFixMissingLeadingZeroes(valueOut);
                         }

@@ -19,16 +19,16 @@ namespace WSImport.Tests
         public void CompaniesAreAddedWithTheirDetailRowsAndDuplicateNamesFollowTheOption()
         {
             Db.Execute("INSERT INTO COMPANY (ID, NAME) VALUES (42, 'Acme')");
-            string file = Db.CsvFile("COMNAME,COMPHONE,COMUDFREVENUE,COMKEY1,COMNOTES",
-                                     "Acme,(508) 555-0000,10,SQL,Old",
-                                     "Globex,(508) 555-4321,1234.5,payroll,Big client");
+            string file = Db.CsvFile("COMNAME,COMZIP,COMPHONE,COMUDFREVENUE,COMKEY1,COMNOTES",
+                                     "Acme,2134,(508) 555-0000,10,SQL,Old",
+                                     "Globex,2134,(508) 555-4321,1234.5,payroll,Big client");
             ImportProcessingOptions never = new ImportProcessingOptions { ProcessFileForPersons = false, ProcessFileForCompanies = true };
 
             InputTotalResults results = Import(file, never);
 
             Assert.True(string.IsNullOrEmpty(results.LastErrorMessage), results.LastErrorMessage);
             Assert.Equal(1, results.RowResults.CountCompaniesAddedToDatabase);
-            Assert.Equal(new[] { "42|Acme||", "501|Globex|Active|Big client" }, Db.Rows("SELECT ID, NAME, STATUS, NOTES FROM COMPANY ORDER BY ID"));
+            Assert.Equal(new[] { "42|Acme|||", "501|Globex|02134|Active|Big client" }, Db.Rows("SELECT ID, NAME, ZIP, STATUS, NOTES FROM COMPANY ORDER BY ID"));
             Assert.Equal(new[] { "501|$COM$|2|508|5554321" }, Db.Rows("SELECT ID, ENTITYTYPE, NUMBERTYPE, AREACODE, LOCALNUMBER FROM PHONENUMBERS"));
             Assert.Equal(new[] { "501|Globex|$COM$|5085554321" }, Db.Rows("SELECT ID, WSNAME, ENTITYTYPE, CALLERIDNUMBER FROM CALLERIDLOOKUP"));
             Assert.Equal(new[] { "3|501|$COM$|1234.5000" }, Db.Rows("SELECT UDFID, UDFENTID, UDFENTITYTYPE, UDFDECIMAL FROM UDFDATA"));
