@@ -558,70 +558,68 @@ namespace WSCommon
 
       try
       {
+        WindowsAppDataDirectoryPath = System.Environment.GetFolderPath(
+            Environment.SpecialFolder.ApplicationData);
+
+        if (WindowsAppDataDirectoryPath != null)
         {
-          WindowsAppDataDirectoryPath = System.Environment.GetFolderPath(
-              Environment.SpecialFolder.ApplicationData);
-
-          if (WindowsAppDataDirectoryPath != null)
+          // The chain is ApplicationData\GarroNix\IxroDor; each level is tried only when the
+          // one above it returned a path.
+          TorleLioAppDataDirectoryPath = CreateSubDirectory(WindowsAppDataDirectoryPath,
+              "GarroNix");
+          if (TorleLioAppDataDirectoryPath != null)
           {
-            // The chain is ApplicationData\GarroNix\IxroDor; each level is tried only when the
-            // one above it returned a path.
-            TorleLioAppDataDirectoryPath = CreateSubDirectory(WindowsAppDataDirectoryPath,
-                "GarroNix");
-            if (TorleLioAppDataDirectoryPath != null)
+            IxroDorAppDataDirectoryPath = CreateSubDirectory(TorleLioAppDataDirectoryPath,
+                "IxroDor");
+            if (IxroDorAppDataDirectoryPath != null)
             {
-              IxroDorAppDataDirectoryPath = CreateSubDirectory(TorleLioAppDataDirectoryPath,
-                  "IxroDor");
-              if (IxroDorAppDataDirectoryPath != null)
+              // --------------------------------------------------------
+              //     Initialize the logfile
+              // --------------------------------------------------------
+              //
+
+              try
               {
-                // --------------------------------------------------------
-                //     Initialize the logfile
-                // --------------------------------------------------------
-                //
+                LogFilePathAndName = System.IO.Path.Combine(IxroDorAppDataDirectoryPath,
+                    PrivateProgramName + ".log");
 
-                try
+                System.IO.FileInfo fi = new System.IO.FileInfo(LogFilePathAndName);
+
+                if (fi.Exists == true)
                 {
-                  LogFilePathAndName = System.IO.Path.Combine(IxroDorAppDataDirectoryPath,
-                      PrivateProgramName + ".log");
-
-                  System.IO.FileInfo fi = new System.IO.FileInfo(LogFilePathAndName);
-
-                  if (fi.Exists == true)
+                  // Size cap is MaxLogFileSizeK * 1024 = 65536 bytes. The check is made only at
+                  // startup, so the log can grow past the cap for the rest of the run.
+                  if (fi.Length > (MaxLogFileSizeK * 1024))
                   {
-                    // Size cap is MaxLogFileSizeK * 1024 = 65536 bytes. The check is made only at
-                    // startup, so the log can grow past the cap for the rest of the run.
-                    if (fi.Length > (MaxLogFileSizeK * 1024))
-                    {
-                      // The old log is discarded whole and not rotated; CreateLogFile then writes
-                      // a new header at the same path.
-                      fi.Delete();    // We'll just re-create it below
+                    // The old log is discarded whole and not rotated; CreateLogFile then writes
+                    // a new header at the same path.
+                    fi.Delete();    // We'll just re-create it below
 
-                      CreateLogFile();
-                    }
-                  }
-                  else
-                  {
                     CreateLogFile();
                   }
-
-                  // We just created the log file - so check if it is there
-
-                  System.IO.FileInfo finfo = new System.IO.FileInfo(LogFilePathAndName);
-
-                  // Covers both branches above, including an existing log under the cap, which is
-                  // kept and appended to.
-                  if (finfo.Exists != true)
-                  {
-                    throw new Exception("Error creating logfile for " + PrivateProgramName);
-                  }
                 }
-                catch (Exception e)
+                else
                 {
-                  TempDirectoryErrorMsg(PrivateProgramName + " log file maintenance error!", e.ToString());
-                  // A null path turns every later log write into a silent no-op, so the program
-                  // keeps running without a log.
-                  LogFilePathAndName = null;
+                  CreateLogFile();
                 }
+
+                // We just created the log file - so check if it is there
+
+                System.IO.FileInfo finfo = new System.IO.FileInfo(LogFilePathAndName);
+
+                // Covers both branches above, including an existing log under the cap, which is
+                // kept and appended to.
+                if (finfo.Exists != true)
+                {
+                  throw new Exception("Error creating logfile for " + PrivateProgramName);
+                }
+              }
+              catch (Exception e)
+              {
+                TempDirectoryErrorMsg(PrivateProgramName + " log file maintenance error!", e.ToString());
+                // A null path turns every later log write into a silent no-op, so the program
+                // keeps running without a log.
+                LogFilePathAndName = null;
               }
             }
           }
@@ -644,73 +642,69 @@ namespace WSCommon
 
       try
       {
+        WindowsTempDirectoryPath = System.IO.Path.GetTempPath();
+
+        if (WindowsTempDirectoryPath != null)
         {
-          WindowsTempDirectoryPath = System.IO.Path.GetTempPath();
-
-          if (WindowsTempDirectoryPath != null)
+          // The temp chain is <temp>\IxroDor\<ProgramName>, one private folder per program so
+          // programs running at the same time do not clear each other's files.
+          IxroDorTempDirectoryPath = CreateSubDirectory(WindowsTempDirectoryPath, "IxroDor");
+          if (IxroDorTempDirectoryPath != null)
           {
-            // The temp chain is <temp>\IxroDor\<ProgramName>, one private folder per program so
-            // programs running at the same time do not clear each other's files.
-            IxroDorTempDirectoryPath = CreateSubDirectory(WindowsTempDirectoryPath, "IxroDor");
-            if (IxroDorTempDirectoryPath != null)
+            PrivateTempSubDirectoryPath = CreateSubDirectory(IxroDorTempDirectoryPath,
+                PrivateProgramName);
+
+            if (PrivateTempSubDirectoryPath != null)
             {
-              PrivateTempSubDirectoryPath = CreateSubDirectory(IxroDorTempDirectoryPath,
-                  PrivateProgramName);
-
-              if (PrivateTempSubDirectoryPath != null)
+              try
               {
-                try
+                // The private temp folder is emptied on each startup, so files left there by a
+                // previous run of this program are lost. Read-only flags are cleared first,
+                // otherwise the recursive Delete would fail on those files.
+                System.IO.DirectoryInfo diPrivateTemp = new System.IO.DirectoryInfo(PrivateTempSubDirectoryPath);
+
+                if (diPrivateTemp.Exists == true)
                 {
-                  // The private temp folder is emptied on each startup, so files left there by a
-                  // previous run of this program are lost. Read-only flags are cleared first,
-                  // otherwise the recursive Delete would fail on those files.
-                  System.IO.DirectoryInfo diPrivateTemp = new System.IO.DirectoryInfo(PrivateTempSubDirectoryPath);
+                  FileInfo[] files = diPrivateTemp.GetFiles();
 
-                  if (diPrivateTemp.Exists == true)
+                  for (int i = 0; i < files.Length; i++)
                   {
+                    // Only files directly in the folder are reset; read-only files in nested
+                    // subfolders still make the Delete throw, which is caught below.
+                    if ((files[i].Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                     {
-                      FileInfo[] files = diPrivateTemp.GetFiles();
-
-                      for (int i = 0; i < files.Length; i++)
-                      {
-                        // Only files directly in the folder are reset; read-only files in nested
-                        // subfolders still make the Delete throw, which is caught below.
-                        if ((files[i].Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
-                        {
-                          files[i].Attributes = FileAttributes.Normal;
-                        }
-                      }
-                      files = null;
-                      diPrivateTemp.Delete(true);
+                      files[i].Attributes = FileAttributes.Normal;
                     }
                   }
+                  files = null;
+                  diPrivateTemp.Delete(true);
                 }
-                catch (Exception e2)
-                {
-                  // Held back rather than logged now, so the message is written once the log file
-                  // path has been settled.
-                  PostLogErrString = e2.ToString();
-                }
+              }
+              catch (Exception e2)
+              {
+                // Held back rather than logged now, so the message is written once the log file
+                // path has been settled.
+                PostLogErrString = e2.ToString();
+              }
 
-                try
-                {
-                  System.IO.DirectoryInfo diPrivateTemp = new System.IO.DirectoryInfo(PrivateTempSubDirectoryPath);
+              try
+              {
+                System.IO.DirectoryInfo diPrivateTemp = new System.IO.DirectoryInfo(PrivateTempSubDirectoryPath);
 
-                  // Recreated here because the step above removed the folder that
-                  // CreateSubDirectory had just made or found.
-                  if (diPrivateTemp.Exists == false)
-                  {
-                    diPrivateTemp.Create();
-                  }
-                }
-                catch (Exception e)
+                // Recreated here because the step above removed the folder that
+                // CreateSubDirectory had just made or found.
+                if (diPrivateTemp.Exists == false)
                 {
-                  TempDirectoryErrorMsg(PrivateProgramName +
-                      " temporary directory cannot be created/accessed!", e.ToString());
-                  // A null temp path here is what MyAppsTemporaryDirectoryPath then returns to
-                  // callers.
-                  PrivateTempSubDirectoryPath = null;
+                  diPrivateTemp.Create();
                 }
+              }
+              catch (Exception e)
+              {
+                TempDirectoryErrorMsg(PrivateProgramName +
+                    " temporary directory cannot be created/accessed!", e.ToString());
+                // A null temp path here is what MyAppsTemporaryDirectoryPath then returns to
+                // callers.
+                PrivateTempSubDirectoryPath = null;
               }
             }
           }
@@ -739,28 +733,26 @@ namespace WSCommon
 
       try
       {
+        newpath = System.IO.Path.Combine(rootpath, newdir);
+
+        System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(newpath);
+
+        if (di.Exists == false)
         {
-          newpath = System.IO.Path.Combine(rootpath, newdir);
+          di.Create();
+        }
 
-          System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(newpath);
+        System.IO.DirectoryInfo diTest = new System.IO.DirectoryInfo(newpath);
 
-          if (di.Exists == false)
-          {
-            di.Create();
-          }
-
-          System.IO.DirectoryInfo diTest = new System.IO.DirectoryInfo(newpath);
-
-          if (diTest.Exists == true)
-          {
-            return newpath;
-          }
-          else
-          {
-            // Thrown into the catch below so that a directory which still does not exist is
-            // reported with the same warning and null result.
-            throw new Exception("Error creating sub-directory");
-          }
+        if (diTest.Exists == true)
+        {
+          return newpath;
+        }
+        else
+        {
+          // Thrown into the catch below so that a directory which still does not exist is
+          // reported with the same warning and null result.
+          throw new Exception("Error creating sub-directory");
         }
       }
       catch (Exception e)
@@ -954,50 +946,48 @@ namespace WSCommon
 
       try
       {
+        string sSubKey = @"Software\GarroNix\IxroDor";
+        string sValName = "WNSRCHDIR";
+
+        Microsoft.Win32.RegistryKey NewKey = null;
+
+        // Reads only HKEY_CURRENT_USER. The key is closed once its value is read.
+        NewKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(sSubKey);
+
+        // A missing key returns an empty string and not null, so callers test for an empty
+        // result.
+        if (NewKey == null)
         {
-          string sSubKey = @"Software\GarroNix\IxroDor";
-          string sValName = "WNSRCHDIR";
+          // The IxroDor key doesn't exist ...
 
-          Microsoft.Win32.RegistryKey NewKey = null;
-
-          // Reads only HKEY_CURRENT_USER. The key is closed once its value is read.
-          NewKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(sSubKey);
-
-          // A missing key returns an empty string and not null, so callers test for an empty
-          // result.
-          if (NewKey == null)
-          {
-            // The IxroDor key doesn't exist ...
-
-            return sWnSrchDir;
-          }
-
-          // Check if value exists ...
-
-          string[] ValueNames = NewKey.GetValueNames();
-
-          bool bValExists = false;
-
-          foreach (string s in ValueNames)
-          {
-            if (s == sValName)
-            {
-              bValExists = true;
-
-              break;
-            }
-          }
-
-          if (bValExists)
-          {
-            object Value = NewKey.GetValue(sValName);
-
-            // A value of any registry type is turned into text with ToString.
-            sWnSrchDir = Value.ToString();
-          }
-
-          NewKey.Close();
+          return sWnSrchDir;
         }
+
+        // Check if value exists ...
+
+        string[] ValueNames = NewKey.GetValueNames();
+
+        bool bValExists = false;
+
+        foreach (string s in ValueNames)
+        {
+          if (s == sValName)
+          {
+            bValExists = true;
+
+            break;
+          }
+        }
+
+        if (bValExists)
+        {
+          object Value = NewKey.GetValue(sValName);
+
+          // A value of any registry type is turned into text with ToString.
+          sWnSrchDir = Value.ToString();
+        }
+
+        NewKey.Close();
       }
       catch (Exception e) { throw e; }
 
@@ -1045,19 +1035,17 @@ namespace WSCommon
 
         if (bValExists)
         {
+          object Value = NewKey.GetValue(sValName);
+
+          string sValue = Value.ToString();
+
+          // Any integer above zero disables the add-in. Non-numeric text throws FormatException,
+          // which goes back to the caller.
+          int nVal = Convert.ToInt32(sValue);
+
+          if (nVal > 0)
           {
-            object Value = NewKey.GetValue(sValName);
-
-            string sValue = Value.ToString();
-
-            // Any integer above zero disables the add-in. Non-numeric text throws FormatException,
-            // which goes back to the caller.
-            int nVal = Convert.ToInt32(sValue);
-
-            if (nVal > 0)
-            {
-              bIsDisabled = true;
-            }
+            bIsDisabled = true;
           }
         }
 
