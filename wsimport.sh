@@ -3,7 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 exe=004_WSImport/bin/Debug/net48/WSImport.exe
-if [ ! -f "$exe" ] || [ -n "$(find WSCommon 002_IxroDorImporter 004_WSImport stubs -newer "$exe" \( -name '*.cs' -o -name '*.c' -o -name '*.csproj' -o -name '*.resx' -o -name '*.config' \) -print -quit)" ]; then
+if [ ! -f "$exe" ] || [ -n "$(find WSCommon IxroDor.Importer 004_WSImport stubs -newer "$exe" \( -name '*.cs' -o -name '*.c' -o -name '*.csproj' -o -name '*.resx' -o -name '*.config' \) -print -quit)" ]; then
   dotnet build WSImport.slnx -nologo -v q
 fi
 # MariaDB, the IxroDor database and the SQL Server stand-in; IXRODOR_* default to that login.
