@@ -40,8 +40,8 @@ namespace IxroDor.Importer
 			// TryParse as double accepts values such as "1.5" or "1e3" that Convert.ToInt32 then
 			// rejects with a FormatException. A non-numeric length such as an empty string leaves
 			// CharMaxLen at 0.
-			double noBoolean = 0.0;
-			if (double.TryParse(charmaxlen, out noBoolean))
+			double parsedLength = 0.0;
+			if (double.TryParse(charmaxlen, out parsedLength))
 			{
 				_charMaxLen = Convert.ToInt32(charmaxlen);
 			}

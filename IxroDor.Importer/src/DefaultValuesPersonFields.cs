@@ -141,7 +141,7 @@ namespace IxroDor.Importer
             // The original user name is kept for the CreatedBy, UpdatedBy and staff properties
             // even when the defaults come from SYSADM.
             _userName = userName;
-            string _userNames = userName;
+            string checkUserName = userName;
             SqlDataReader reader = null;
             using (SqlConnection sqlConnection = new SqlConnection(connectionString))
             {
@@ -156,7 +156,7 @@ namespace IxroDor.Importer
                         SqlCommand cmd = new SqlCommand(strStatement, sqlConnection);
                         // A null user name is sent as an empty string, which simply finds no row
                         // and falls through to SYSADM.
-                        cmd.Parameters.AddWithValue("@staffRep", _userNames ?? string.Empty);
+                        cmd.Parameters.AddWithValue("@staffRep", checkUserName ?? string.Empty);
                         reader = cmd.ExecuteReader();
                         if (reader.Read())
                         {
@@ -179,13 +179,13 @@ namespace IxroDor.Importer
 
                             // Stops after the SYSADM lookup fails, and also when the user passed
                             // in is SYSADM itself, so it is never queried twice.
-                            if (_userNames == "SYSADM")
+                            if (checkUserName == "SYSADM")
                             {
                                 break;
                             }
                             else
                             {
-                                _userNames = "SYSADM";
+                                checkUserName = "SYSADM";
                             } 
                         } 
                     }

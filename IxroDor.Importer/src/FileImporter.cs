@@ -57,7 +57,7 @@ namespace IxroDor.Importer
         int _blTempIDCompanyColumnPosition = -1;
 
         string _connectionString = string.Empty;
-        WSCommon.WSLogFile _wsProcLog = new WSLogFile("WSImport.Importer.Processing");
+        WSCommon.WSLogFile _wsProcLog = new WSLogFile(WSMiscConst.WSImporterProcessingLogFileName);
         StringBuilder _msgLogDetail = new StringBuilder(5000);
         BackgroundWorker _worker;
 
@@ -104,7 +104,7 @@ namespace IxroDor.Importer
             try
             {
                 // Initialize working directories
-                WSCommon.WSErrLog.InitializeWorkingDirsAndLogFile("WSImport.Importer.Error");
+                WSCommon.WSErrLog.InitializeWorkingDirsAndLogFile(WSMiscConst.WSImporterErrorLogFileName);
 
                 _loginInfo = loginInfo;
                 _connectionString = _loginInfo.ToString();
@@ -446,11 +446,11 @@ namespace IxroDor.Importer
                     {
                         if (UnallowedColumns.IsUnallowedColumn(headersNotUsed[i]))
                         {
-                            _columnDisplayItems.Add(new ColumnDisplayItem(headersNotUsed[i], "Not Allowed", _dataValuesArray[i]));
+                            _columnDisplayItems.Add(new ColumnDisplayItem(headersNotUsed[i], WSMiscConst.LabelNotAllowed, _dataValuesArray[i]));
                         }
                         else
                         {
-                            _columnDisplayItems.Add(new ColumnDisplayItem(headersNotUsed[i], "Not Found", _dataValuesArray[i]));
+                            _columnDisplayItems.Add(new ColumnDisplayItem(headersNotUsed[i], WSMiscConst.LabelNotFound, _dataValuesArray[i]));
                         }
                     }
                 }
@@ -512,15 +512,15 @@ namespace IxroDor.Importer
             int i = -1;
 
             // constants
-            string htmlREmail = "EMAIL";
-            string htmlRPhone = "PHONE";
-            string htmlRUDF = "UDF";
-            string htmlRUDFCOM = "UDFCOM";
-            string htmlRPerKey = "PERKEY";
-            string htmlRComKey = "COMKEY";
-            string htmlRResText = "RESTEXT";
-            string htmlRNotes = "NOTES";
-            string htmlRComNotes = "COMNOTES";
+            string prefixEmail = "EMAIL";
+            string prefixPhone = "PHONE";
+            string prefixUDF = "UDF";
+            string prefixUDFCOM = "UDFCOM";
+            string prefixPerKey = "PERKEY";
+            string prefixComKey = "COMKEY";
+            string prefixResText = "RESTEXT";
+            string prefixNotes = "NOTES";
+            string prefixComNotes = "COMNOTES";
 
             // The Broadlook flag and temp ID positions are reset on every call, so an earlier file
             // does not affect this one. A position stays -1 when its column is absent.
@@ -552,11 +552,11 @@ namespace IxroDor.Importer
                         {
                             _blIsBroadlookFile = true;
                             // Check for Broadlook company or person column
-                            if (String.Compare(colHeaderOriginalCase, "BLTempIDCompany", StringComparison.OrdinalIgnoreCase) == 0)
+                            if (String.Compare(colHeaderOriginalCase, BroadLookColumns.BLTempIDCompanyLabel, StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 _blTempIDCompanyColumnPosition = i;
                             }
-                            else if (String.Compare(colHeaderOriginalCase, "BLTempIDContact", StringComparison.OrdinalIgnoreCase) == 0)
+                            else if (String.Compare(colHeaderOriginalCase, BroadLookColumns.BLTempIDContactLabel, StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 _blTempIDContactColumnPosition = i;
                             }
@@ -578,23 +578,23 @@ namespace IxroDor.Importer
                         }
 
                         // possible emails
-                        else if (colHeaderUpperCase.StartsWith(htmlREmail))
+                        else if (colHeaderUpperCase.StartsWith(prefixEmail))
                         {
-                            string label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderOriginalCase, htmlREmail.Length, "Email");
+                            string label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderOriginalCase, prefixEmail.Length, "Email");
                             DBDetailRecord rec = new DBDetailRecord(label, "EMAILADDRESSES", i);
                             _emailAddressRecords.Add(rec);
                         }
                         // maybe phones 
-                        else if (colHeaderUpperCase.StartsWith(htmlRPhone))
+                        else if (colHeaderUpperCase.StartsWith(prefixPhone))
                         {
-                            string label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderOriginalCase, htmlRPhone.Length, "Phone");
+                            string label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderOriginalCase, prefixPhone.Length, "Phone");
                             DBDetailRecord rec = new DBDetailRecord(label, "PHONENUMBERS", i);
                             _phonePersonsRecords.Add(rec);
                         }
                         // maybe PERSONS UDF
-                        else if (colHeaderUpperCase.StartsWith(htmlRUDF))
+                        else if (colHeaderUpperCase.StartsWith(prefixUDF))
                         {
-                            string udfName = GetUDFFieldNameFromUpperCaseHeader(colHeaderUpperCase, htmlRUDF.Length);
+                            string udfName = GetUDFFieldNameFromUpperCaseHeader(colHeaderUpperCase, prefixUDF.Length);
                             // A UDF column is used only if the name is defined and that definition
                             // belongs to persons. Any other UDF header is ignored and later shows
                             // as "Not Found" in the preview.
@@ -606,7 +606,7 @@ namespace IxroDor.Importer
                             }
                         }
                         // maybe ResText 
-                        else if (colHeaderUpperCase.StartsWith(htmlRResText))
+                        else if (colHeaderUpperCase.StartsWith(prefixResText))
                         {
                             // Regardless of header text, just use collection of res text.
                             string note = colHeaderOriginalCase;
@@ -614,7 +614,7 @@ namespace IxroDor.Importer
                             _resTextPersonsRecords.Add(rec);
                         }
                         // Per Key 
-                        else if (colHeaderUpperCase.StartsWith(htmlRPerKey))
+                        else if (colHeaderUpperCase.StartsWith(prefixPerKey))
                         {
                             // Regardless of header text, just use collection of key word columns.
                             string word = colHeaderOriginalCase;
@@ -622,19 +622,19 @@ namespace IxroDor.Importer
                             _perKeyWordRecords.Add(rec);
                         }
                         // Notes 
-                        else if (colHeaderUpperCase.StartsWith(htmlRNotes))
+                        else if (colHeaderUpperCase.StartsWith(prefixNotes))
                         {
                             string label = string.Empty;
 
                             // Can be use with just "NOTES" to make notes "preface"
-                            if (colHeaderUpperCase == htmlRNotes)
+                            if (colHeaderUpperCase == prefixNotes)
                             {
                                 label = string.Empty;
                             }
                             else
                             {
                                 // With Any text after NOTES, Text is like an email label.
-                                label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderOriginalCase, htmlRNotes.Length, string.Empty);
+                                label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderOriginalCase, prefixNotes.Length, string.Empty);
                             }
                             DBDetailRecord rec = new DBDetailRecord(label, "PERSONS", i);
                             _notesPersonsRecords.Add(rec);
@@ -654,24 +654,24 @@ namespace IxroDor.Importer
                             string colHeaderCompanyUpperCase = colHeaderUpperCase.Substring(3);   // Remove "com"
 
                             // maybe phones 
-                            if (colHeaderCompanyUpperCase.StartsWith(htmlRPhone))
+                            if (colHeaderCompanyUpperCase.StartsWith(prefixPhone))
                             {
-                                string label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderCompanyOriginalCase, htmlRPhone.Length, "Phone");
+                                string label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderCompanyOriginalCase, prefixPhone.Length, "Phone");
                                 DBDetailRecord rec = new DBDetailRecord(label, "PHONENUMBERS", i);
                                 _phoneCompanyRecords.Add(rec);
                             }
                             // maybe UDF
-                            else if (colHeaderCompanyUpperCase.StartsWith(htmlRUDF )
-                                     || colHeaderCompanyUpperCase.StartsWith(htmlRUDFCOM))
+                            else if (colHeaderCompanyUpperCase.StartsWith(prefixUDF )
+                                     || colHeaderCompanyUpperCase.StartsWith(prefixUDFCOM))
                             {
                                 string udfName = string.Empty;
-                                if (!colHeaderCompanyUpperCase.StartsWith(htmlRUDFCOM))
+                                if (!colHeaderCompanyUpperCase.StartsWith(prefixUDFCOM))
                                 {
-                                    udfName = GetUDFFieldNameFromUpperCaseHeader(colHeaderCompanyUpperCase, htmlRUDF.Length);
+                                    udfName = GetUDFFieldNameFromUpperCaseHeader(colHeaderCompanyUpperCase, prefixUDF.Length);
                                 }
                                 else
                                 {
-                                    udfName = GetUDFFieldNameFromUpperCaseHeader(colHeaderCompanyUpperCase, htmlRUDFCOM.Length);
+                                    udfName = GetUDFFieldNameFromUpperCaseHeader(colHeaderCompanyUpperCase, prefixUDFCOM.Length);
                                 }
                                 if (_udfDefinitions.items.Contains(udfName)
                                     && WSCommon.WSEntityTypes.IsCompanyEntityType(_udfDefinitions.items[udfName].EntityType))
@@ -681,7 +681,7 @@ namespace IxroDor.Importer
                                 }
                             }
                             // Com Key
-                            else if (colHeaderUpperCase.StartsWith(htmlRComKey))
+                            else if (colHeaderUpperCase.StartsWith(prefixComKey))
                             {
                                 // Regardless of header text, just use collection of key word columns.
                                 string word = colHeaderOriginalCase;
@@ -689,17 +689,17 @@ namespace IxroDor.Importer
                                 _comKeyWordRecords.Add(rec);
                             }
                             // Notes
-                            else if (colHeaderUpperCase.StartsWith(htmlRComNotes))
+                            else if (colHeaderUpperCase.StartsWith(prefixComNotes))
                             {
                                 string label = string.Empty;
                                 // With Any text after COMNOTES, Text is like an email label.
-                                if (colHeaderUpperCase == htmlRComNotes)
+                                if (colHeaderUpperCase == prefixComNotes)
                                 {
                                     label = string.Empty;
                                 }
                                 else
                                 {
-                                    label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderOriginalCase, htmlRComNotes.Length, string.Empty);
+                                    label = BuildEmailAndPhoneDescriptionFromHeader(colHeaderOriginalCase, prefixComNotes.Length, string.Empty);
                                 }
 
                                 DBDetailRecord rec = new DBDetailRecord(label, "COMPANY", i);
@@ -1257,7 +1257,7 @@ namespace IxroDor.Importer
         private bool DuplicatePersonsCheckOk()
         {
             // Optimization
-            if (_importProcessingOptions.PersonsDupCheckWhen == "Always")
+            if (_importProcessingOptions.PersonsDupCheckWhen == NeverAlwaysPrompt.Always)
             {
                 // No special handling needed
                 return true;
@@ -1276,7 +1276,7 @@ namespace IxroDor.Importer
             ImpDoc doc = new ImpDoc();
             WSCommon.WSProcWrapper.GetWinRunDefaults(ref doc);
 
-            int CheckType = 0;
+            int CheckType = DupCheckOptions.Silent;
             int DupsFound = 0;
             try
             {
@@ -1285,7 +1285,7 @@ namespace IxroDor.Importer
                 {
                     // A check type of 0 only counts matches and shows no dialog. This count
                     // decides whether the user needs to be asked at all.
-                    DupsFound = WSProcWrapper.CheckForDuplicatesSimple(ref nameAddr, 0, ref matchType, ref doc);
+                    DupsFound = WSProcWrapper.CheckForDuplicatesSimple(ref nameAddr, DupCheckOptions.Silent, ref matchType, ref doc);
                 }
                 catch (Exception ex)
                 {
@@ -1298,7 +1298,7 @@ namespace IxroDor.Importer
                 // matchType is reset to 2 before the prompt, so a dialog that returns without
                 // setting it is treated as cancel.
                 matchType = 2;  // (reset)
-                if (_importProcessingOptions.PersonsDupCheckWhen == "Never")
+                if (_importProcessingOptions.PersonsDupCheckWhen == NeverAlwaysPrompt.Never)
                 {
                     // Always skip - when dup found
                     if (DupsFound > 0)
@@ -1314,11 +1314,11 @@ namespace IxroDor.Importer
                     GetDataIntoColumnDisplayItems();
                     if (_worker != null)
                     {
-                        _worker.ReportProgress(0, _columnDisplayItems);
+                        _worker.ReportProgress(ProgressChangedType.DisplayDuplicate, _columnDisplayItems);
                     }
 
                     // Dup found - pop a dlg and get user's answer.
-                    CheckType = 6; // check and prompt
+                    CheckType = DupCheckOptions.DialogAddSkipCancel; // check and prompt
                     try
                     {
                         // The local var "matchType" is set from User's input
@@ -1349,7 +1349,7 @@ namespace IxroDor.Importer
                 {
                     if (DupsFound > 0)
                     {
-                        if (CheckType == 6)
+                        if (CheckType == DupCheckOptions.DialogAddSkipCancel)
                         {
                             _msgLogDetail.AppendFormat(" Dups found {0} - User Chose to Insert", DupsFound);
                         }
@@ -1363,7 +1363,7 @@ namespace IxroDor.Importer
                 {
                     if (DupsFound > 0)
                     {
-                        if (CheckType == 6)
+                        if (CheckType == DupCheckOptions.DialogAddSkipCancel)
                         {
                             _msgLogDetail.AppendFormat(" Dups found {0} - User Chose to Skip", DupsFound);
                         }
@@ -1387,7 +1387,7 @@ namespace IxroDor.Importer
                 if (_worker != null)
                 {
                     // Clear duplicate display condition
-                    _worker.ReportProgress(1, 0);
+                    _worker.ReportProgress(ProgressChangedType.ClearDuplicateDisplay, 0);
                 }
             }
 
@@ -1770,7 +1770,7 @@ namespace IxroDor.Importer
                 {
                     // In company-only mode, "Never" skips names that already exist and "Always"
                     // inserts duplicates. Any other value throws and ends the import.
-                    if (_importProcessingOptions.CompanyDupCheckWhen == "Never")
+                    if (_importProcessingOptions.CompanyDupCheckWhen == NeverAlwaysPrompt.Never)
                     {
                         Int32 companyID = SqlHandling.LookupCompanyIDByCompanyName(_connectionString, nameValue);
                         if (companyID > 0)
@@ -1782,7 +1782,7 @@ namespace IxroDor.Importer
                         _inputRowResults.IDAssignedToCompanyAdded = SqlHandling.GetNewDBEntityID(_connectionString, "COMPANY_ID");
                         _msgLogDetail.AppendFormat(" Adding Company \"{0}\" {1}", nameValue, _inputRowResults.IDAssignedToCompanyAdded);
                     }
-                    else if (_importProcessingOptions.CompanyDupCheckWhen == "Always")
+                    else if (_importProcessingOptions.CompanyDupCheckWhen == NeverAlwaysPrompt.Always)
                     {
                         // Dups will be added.
                         _inputRowResults.IDAssignedToCompanyAdded = SqlHandling.GetNewDBEntityID(_connectionString, "COMPANY_ID");
@@ -1876,7 +1876,7 @@ namespace IxroDor.Importer
         {
             try
             {
-                int typePrimary = 0;
+                int typePrimary = EmailTypes.Primary;
                 int cntRowsAdded = 0;
                 EmailAddresses addresses = new EmailAddresses();
                 string strSqlStmt = "INSERT INTO EMAILADDRESSES (ID,ENTITYTYPE,REPLICID,EMAILTYPE,BULKEMAILRESTRICT,ISEXCLUDED,EMAILADDRESS,DESCRIPTION) VALUES(@ID,@ENTITYTYPE,@REPLICID,@EMAILTYPE,@BULKEMAILRESTRICT,@ISEXCLUDED,@EMAILADDRESS,@DESCRIPTION)";
@@ -1905,26 +1905,26 @@ namespace IxroDor.Importer
                         }
                         if (addRow)
                         {
-                            EmailAddress addrules = new EmailAddress();
+                            EmailAddress newAddress = new EmailAddress();
 
                             // Need to "hand feed" person's ID.
-                            addrules.ID = _inputRowResults.IDAssignedToPersonAdded;
-                            addrules.EntityType = "$PER$";
-                            addrules.EmailType = typePrimary;
-                            if (typePrimary == 0)
+                            newAddress.ID = _inputRowResults.IDAssignedToPersonAdded;
+                            newAddress.EntityType = WSEntityTypes.Persons;
+                            newAddress.EmailType = typePrimary;
+                            if (typePrimary == EmailTypes.Primary)
                             {
                                 typePrimary++;
                             }
                             if (String.IsNullOrEmpty(rec.Label))
                             {
-                                addrules.Description = null;
+                                newAddress.Description = null;
                             }
                             else
                             {
-                                addrules.Description = rec.Label.Substring(0, (60 < rec.Label.Length ? 60 : rec.Label.Length));
+                                newAddress.Description = rec.Label.Substring(0, (60 < rec.Label.Length ? 60 : rec.Label.Length));
                             }
-                            addrules.AddressText = valueOut;
-                            addresses.Add(addrules);
+                            newAddress.AddressText = valueOut;
+                            addresses.Add(newAddress);
                         }
                     }
                 }
@@ -1983,7 +1983,7 @@ namespace IxroDor.Importer
                 bool blHasPrimary = false;
                 DBDetailRecords phoneRecords = null;
                 string personOrCompanyName = null; 
-                if (entityType == "$PER$")
+                if (entityType == WSEntityTypes.Persons)
                 {
                     if (_inputRowResults.IDAssignedToPersonAdded <= 0)
                     {
@@ -2005,7 +2005,7 @@ namespace IxroDor.Importer
                         personOrCompanyName = string.Format("{0}, {1}", last, first);
                     }
                 }
-                else if (entityType == "$COM$")
+                else if (entityType == WSEntityTypes.Company)
                 {
                     if (_inputRowResults.IDAssignedToCompanyAdded <= 0)
                     {
@@ -2054,23 +2054,23 @@ namespace IxroDor.Importer
                                 {
                                     phone.Description = rec.Label;
                                 }
-                                phone.NumberType = 0;
+                                phone.NumberType = PhoneNumberTypes.Standard;
                                 if (!String.IsNullOrEmpty(rec.Label))
                                 {
                                     // One voice per person
-                                    if (rec.Label.StartsWith("Primary Voice", StringComparison.OrdinalIgnoreCase))
+                                    if (rec.Label.StartsWith(PhoneNumberTypes.PrimaryVoiceLabel, StringComparison.OrdinalIgnoreCase))
                                     {
-                                        phone.NumberType = 2;
+                                        phone.NumberType = PhoneNumberTypes.PrimaryVoice;
                                         blHasPrimary = true;
                                     }
                                         // One fax per person
-                                    else if (rec.Label.StartsWith("Primary Fax", StringComparison.OrdinalIgnoreCase))
+                                    else if (rec.Label.StartsWith(PhoneNumberTypes.PrimaryFaxLabel, StringComparison.OrdinalIgnoreCase))
                                     {
-                                        phone.NumberType = 1;
+                                        phone.NumberType = PhoneNumberTypes.PrimaryFax;
                                     }
                                 }
                                 phone.EntityType = entityType;
-                                if (entityType == "$COM$")
+                                if (entityType == WSEntityTypes.Company)
                                 {
                                     phone.ID = _inputRowResults.IDAssignedToCompanyAdded;
                                 }
@@ -2094,7 +2094,7 @@ namespace IxroDor.Importer
                  if (!blHasPrimary)
                  {
                     // Primary Voice must be present (first phone number row)...
-                     phones[0].NumberType = 2;
+                     phones[0].NumberType = PhoneNumberTypes.PrimaryVoice;
                  }
                 // Need replic id to write the record
                 foreach (PhoneNumber phone in phones)
@@ -2166,7 +2166,7 @@ namespace IxroDor.Importer
             try
             {
                 DBDetailRecords udfRecords = null;
-                if (entityType == "$PER$")
+                if (entityType == WSEntityTypes.Persons)
                 {
                     if (_inputRowResults.IDAssignedToPersonAdded <= 0)
                     {
@@ -2174,7 +2174,7 @@ namespace IxroDor.Importer
                     }
                     udfRecords = _udfPersonsRecords;
                 }
-                else if (entityType == "$COM$")
+                else if (entityType == WSEntityTypes.Company)
                 {
                     if (_inputRowResults.IDAssignedToCompanyAdded <= 0)
                     {
@@ -2204,7 +2204,7 @@ namespace IxroDor.Importer
 
                             // A valid UDF info row was passed in - process...
                             int entityID = 0;
-                            if (entityType == "$COM$")
+                            if (entityType == WSEntityTypes.Company)
                             {
                                 entityID = _inputRowResults.IDAssignedToCompanyAdded;
                             }
@@ -2269,7 +2269,7 @@ namespace IxroDor.Importer
                     _sqlCommand.ExecuteNonQuery();
                     cntRowsAdded++;
                 }
-                if (entityType == "$PER$")
+                if (entityType == WSEntityTypes.Persons)
                 {
                     _inputRowResults.CountPersonsUDFsAdded = cntRowsAdded;
                     _msgLogDetail.AppendFormat(", Person UDFs: {0}", cntRowsAdded);
@@ -2453,11 +2453,11 @@ namespace IxroDor.Importer
                     {
                         return rowProcOk;
                     }
-                    if (!ProcessInputRowPhoneNumbers("$PER$"))
+                    if (!ProcessInputRowPhoneNumbers(WSEntityTypes.Persons))
                     {
                         return rowProcOk;
                     }
-                    if (!ProcessInputRowUDFs("$PER$"))
+                    if (!ProcessInputRowUDFs(WSEntityTypes.Persons))
                     {
                         return rowProcOk;
                     }
@@ -2485,11 +2485,11 @@ namespace IxroDor.Importer
                 // Process Additional phone/UDF tables for positive Add Company with positive ID
                 if (_inputRowResults.IDAssignedToCompanyAdded > 0)
                 {
-                    if (!ProcessInputRowPhoneNumbers("$COM$"))
+                    if (!ProcessInputRowPhoneNumbers(WSEntityTypes.Company))
                     {
                         return rowProcOk;
                     }
-                    if (!ProcessInputRowUDFs("$COM$"))
+                    if (!ProcessInputRowUDFs(WSEntityTypes.Company))
                     {
                         return rowProcOk;
                     }
@@ -2635,10 +2635,10 @@ namespace IxroDor.Importer
         /// </summary>
         public InputTotalResults ImportFileCSV(string fileName, ImportProcessingOptions importProcessingOptions, ref string msgLogDetail)
         {
-            List<int> testIds1 = new List<int>();
-            List<int> testIds2 = new List<int>();
+            List<int> idsPersonsInserted = new List<int>();
+            List<int> idsCompaniesInserted = new List<int>();
 
-            InputTotalResults importResults = ImportFileCSVBackground(fileName, importProcessingOptions, ref testIds1, ref testIds2, null, null);
+            InputTotalResults importResults = ImportFileCSVBackground(fileName, importProcessingOptions, ref idsPersonsInserted, ref idsCompaniesInserted, null, null);
             msgLogDetail = _msgLogDetail.ToString();
             return importResults;
         }
@@ -2844,7 +2844,7 @@ namespace IxroDor.Importer
                             if (_worker != null)
                             {
                                 int rowsProcessed = _inputTotalResults.RecordsRead;
-                                _worker.ReportProgress(2, rowsProcessed);
+                                _worker.ReportProgress(ProgressChangedType.RecordCount, rowsProcessed);
                             }
 
                             // Break on row critical error

@@ -41,15 +41,11 @@ namespace IxroDor.Importer {
 		}
 	}
 
-	/// <summary>
-	/// The array keeps the name unallowedColumns but lists columns that need special handling on
-	/// import, not ones that are refused.
-	/// </summary>
 	public static class SpecialHandlingColumns {
 		//
 		//	Some standard Input columns need special handling when they are imported.
 		//
-		static string[] unallowedColumns = new string[] {
+		static string[] specialHandlingColumns = new string[] {
 			"NOTES",
 		};
 
@@ -58,8 +54,8 @@ namespace IxroDor.Importer {
 		//
 		public static bool IsSpecialHandlingColumn ( string columnName ) {
 			// Matching ignores case, so "Notes" counts as the NOTES column.
-			foreach ( string unallowedTest in unallowedColumns ) {
-				if ( string.Compare ( unallowedTest, columnName, StringComparison.OrdinalIgnoreCase ) == 0 ) {
+			foreach ( string specialTest in specialHandlingColumns ) {
+				if ( string.Compare ( specialTest, columnName, StringComparison.OrdinalIgnoreCase ) == 0 ) {
 					return true;
 				}
 			}
@@ -74,14 +70,10 @@ namespace IxroDor.Importer {
 		//	used by broadlook as stopgaps to help them match and link data back to us.
 		//
 		static string[] broadLookColumns = new string[] {
-			"BLTempIDContact",
-			"BLTempIDCompany"
+			BLTempIDContactLabel,
+			BLTempIDCompanyLabel
 		};
 
-		/// <summary>
-		/// These constants repeat the names in broadLookColumns; a name changed in one place must
-		/// be changed in the other or the lookup and labels disagree.
-		/// </summary>
 		public const string BLTempIDContactLabel = "BLTempIDContact";
 		public const string BLTempIDCompanyLabel = "BLTempIDCompany";
 

@@ -119,17 +119,15 @@ namespace IxroDor.Importer
                     return 0;
                 }
 
-                string lastCharOfTrail;
+                string firstCharOfTrail;
 
                 if (trailChars == null || trailChars.Length == 0)
                 {
-                    lastCharOfTrail = String.Empty;
+                    firstCharOfTrail = String.Empty;
                 }
                 else
                 {
-                    // Despite the name, this holds the first character of trailChars, the one that
-                    // starts a match on the trail sequence.
-                    lastCharOfTrail = trailChars[0].ToString();
+                    firstCharOfTrail = trailChars[0].ToString();
                 }
 
                 string firstCharOfPunc;
@@ -177,7 +175,7 @@ namespace IxroDor.Importer
                                 tempInput.Remove(0, 1);
                             }
                         }
-                        else if (tempInput[0].ToString() == lastCharOfTrail)
+                        else if (tempInput[0].ToString() == firstCharOfTrail)
                         {
                             // A complete trail sequence ends the component; a lone first character
                             // of the trail is discarded and scanning goes on.
@@ -329,7 +327,6 @@ namespace IxroDor.Importer
                     return String.Empty;
                 }
 
-                string tempPh = string.Empty;
                 string country = null;
                 string localArea = null;
                 string localPhone = null;
@@ -391,8 +388,7 @@ namespace IxroDor.Importer
                     }
                 }
 
-                tempPh = Format(country, localArea, localPhone, ext, desc);
-                formattedPhoneNumberString = tempPh;
+                formattedPhoneNumberString = Format(country, localArea, localPhone, ext, desc);
                 // Fields are assigned only after all parsing succeeds, so an exception leaves
                 // every component null from the reset above.
                 _countryCode = country;

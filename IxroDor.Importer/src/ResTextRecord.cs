@@ -2,7 +2,7 @@ using System;
 
 namespace IxroDor.Importer
 {
-    // Radtext Object (Memory record representation of RADTEXT record)
+    // Restext Object (Memory record representation of RESTEXT record)
     public class ResTextRecord
     {
         #region Private Member Variables

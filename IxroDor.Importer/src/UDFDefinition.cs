@@ -188,13 +188,13 @@ namespace IxroDor.Importer
         {
             switch (_dataType)
             {
-                case (int)WSCommon.UDFDataTypes.TypeString:
+                case WSCommon.UDFDataTypes.TypeString:
                     return "varchar";
-                case (int) WSCommon.UDFDataTypes.TypeDecimal:
+                case WSCommon.UDFDataTypes.TypeDecimal:
                     return "decimal";
-                case (int) WSCommon.UDFDataTypes.TypeDate:
+                case WSCommon.UDFDataTypes.TypeDate:
                     return "datetime";
-                case (int) WSCommon.UDFDataTypes.TypeFloat:
+                case WSCommon.UDFDataTypes.TypeFloat:
                     return "float";
                 default:
                     return String.Empty;

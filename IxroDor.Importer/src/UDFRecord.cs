@@ -39,15 +39,15 @@ namespace IxroDor.Importer
 
                 switch (_udfDataType)
                 {
-                    case (int)UDFDataTypes.TypeString:
+                    case UDFDataTypes.TypeString:
                         return _udfString;
-                    case (int)UDFDataTypes.TypeDecimal:
+                    case UDFDataTypes.TypeDecimal:
                         return _udfDecimal.ToString();
-                    case (int)UDFDataTypes.TypeDate:
+                    case UDFDataTypes.TypeDate:
                         // Dates are written in short date format for the current culture, which
                         // drops the time part.
                         return _udfDate.ToShortDateString();
-                    case (int)UDFDataTypes.TypeFloat:
+                    case UDFDataTypes.TypeFloat:
                         return _udfFloat.ToString();
                     default:
                         return null;
@@ -77,18 +77,18 @@ namespace IxroDor.Importer
 
             switch (udfDataType)
             {
-                case (int)UDFDataTypes.TypeString:
+                case UDFDataTypes.TypeString:
                     _udfString = udfData;
                     break;
-                case (int)UDFDataTypes.TypeDecimal:
+                case UDFDataTypes.TypeDecimal:
                     // Conversion uses the current culture, so decimal separators in the import
                     // data must match it.
                     _udfDecimal = Convert.ToDecimal(udfData);
                     break;
-                case (int)UDFDataTypes.TypeDate:
+                case UDFDataTypes.TypeDate:
                     _udfDate = Convert.ToDateTime(udfData);
                     break;
-                case (int)UDFDataTypes.TypeFloat:
+                case UDFDataTypes.TypeFloat:
                     _udfFloat = Convert.ToSingle(udfData);
                     break;
                 default:
@@ -130,13 +130,13 @@ namespace IxroDor.Importer
         {
             switch (_udfDataType)
             {
-                case (int)UDFDataTypes.TypeString:
+                case UDFDataTypes.TypeString:
                     return "UDFSTRING";
-                case (int)UDFDataTypes.TypeDecimal:
+                case UDFDataTypes.TypeDecimal:
                     return "UDFDECIMAL";
-                case (int)UDFDataTypes.TypeDate:
+                case UDFDataTypes.TypeDate:
                     return "UDFDATE";
-                case (int)UDFDataTypes.TypeFloat:
+                case UDFDataTypes.TypeFloat:
                     return "UDFFLOAT";
                 default:
                     return null;
