@@ -337,16 +337,16 @@ namespace WSImport
                 // Saved as the strings "Prompt", "Always" or "Never". If no persons option is
                 // checked, the value falls back to "Never".
                 if (radioButtonPersonsPrompt.Checked)
-                    _importProcessingOptions.PersonsDupCheckWhen = "Prompt";
+                    _importProcessingOptions.PersonsDupCheckWhen = NeverAlwaysPrompt.Prompt;
                 else if (radioButtonPersonsAlways.Checked)
-                    _importProcessingOptions.PersonsDupCheckWhen = "Always";
+                    _importProcessingOptions.PersonsDupCheckWhen = NeverAlwaysPrompt.Always;
                 else
-                    _importProcessingOptions.PersonsDupCheckWhen = "Never";
+                    _importProcessingOptions.PersonsDupCheckWhen = NeverAlwaysPrompt.Never;
 
                 if (radioButtonCompanyAlways.Checked)
-                    _importProcessingOptions.CompanyDupCheckWhen = "Always";
+                    _importProcessingOptions.CompanyDupCheckWhen = NeverAlwaysPrompt.Always;
                 else
-                    _importProcessingOptions.CompanyDupCheckWhen = "Never";
+                    _importProcessingOptions.CompanyDupCheckWhen = NeverAlwaysPrompt.Never;
             }
             catch (Exception ex)
             { ExceptionHandler(ex); }
@@ -367,14 +367,14 @@ namespace WSImport
 
                     // Any stored value other than "Prompt" or "Always" shows as "Never"; for
                     // companies, anything but "Always" shows as "Never".
-                    if (_importProcessingOptions.PersonsDupCheckWhen == "Prompt")
+                    if (_importProcessingOptions.PersonsDupCheckWhen == NeverAlwaysPrompt.Prompt)
                         radioButtonPersonsPrompt.Checked = true;
-                    else if (_importProcessingOptions.PersonsDupCheckWhen == "Always")
+                    else if (_importProcessingOptions.PersonsDupCheckWhen == NeverAlwaysPrompt.Always)
                         radioButtonPersonsAlways.Checked = true;
                     else
                         radioButtonPersonsNever.Checked = true;
 
-                    if (_importProcessingOptions.CompanyDupCheckWhen == "Always")
+                    if (_importProcessingOptions.CompanyDupCheckWhen == NeverAlwaysPrompt.Always)
                         radioButtonCompanyAlways.Checked = true;
                     else
                         radioButtonCompanyNever.Checked = true;
@@ -470,13 +470,13 @@ namespace WSImport
             string filePath = null;
 
             // No specific method for this for whatever reason so the easy way is fine...
-            const string relational = "GarroNix";
+            const string company = "GarroNix";
             const string ixrodor = "IxroDor";
 
-            filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), relational);
+            filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), company);
             filePath = Path.Combine(filePath, ixrodor);
             // Uses the same base name that DeleteLastProcessingResults gives to WSLogFile.
-            filePath = Path.Combine(filePath, String.Format("{0}.log", "WSImport.Importer.Processing"));
+            filePath = Path.Combine(filePath, String.Format("{0}.log", WSMiscConst.WSImporterProcessingLogFileName));
 
             if (File.Exists(filePath))
                 OpenWithFileAssociation(filePath);
@@ -772,10 +772,11 @@ namespace WSImport
         /// </summary>
         private void HandleProgressChangedEvent(object sender, ProgressChangedEventArgs e)
         {
-            // Progress codes used by the importer: 0 carries the ColumnDisplayItems, 2 carries the
-            // rows-read count as UserState, and any other value clears the list. BackgroundWorker
+            // Progress codes used by the importer: DisplayDuplicate carries the ColumnDisplayItems,
+            // RecordCount carries the rows-read count as UserState, and any other value clears the
+            // list. BackgroundWorker
             // raises this event on the UI thread, so controls can be touched here directly.
-            if (e.ProgressPercentage == 0)  //  only comes once!
+            if (e.ProgressPercentage == ProgressChangedType.DisplayDuplicate)  //  only comes once!
             {
                 if (e.UserState is ColumnDisplayItems)
                 {
@@ -788,7 +789,7 @@ namespace WSImport
                     pictureBox1.Enabled = false;
                 }
             }
-            else if (e.ProgressPercentage == 2) //  every x records read
+            else if (e.ProgressPercentage == ProgressChangedType.RecordCount) //  every x records read
             {
                 if (!toolStripProgressBar1.Visible)
                     toolStripProgressBar1.Visible = true;
@@ -901,9 +902,9 @@ namespace WSImport
                                  lineItem.ColumnValueFirstRow ,}; 
                     listViewDataValues.Items.Add(new ListViewItem(outputArray));
 
-                    // "Not Found" and "Not Allowed" are the table names the importer puts on
-                    // columns it will not import. They are matched literally.
-                    if (lineItem.DBTableName == "Not Found")
+                    // LabelNotFound and LabelNotAllowed are the table names the importer puts on
+                    // columns it will not import.
+                    if (lineItem.DBTableName == WSMiscConst.LabelNotFound)
                     {
                         notFound++;
                         if (notFound == 1)
@@ -912,7 +913,7 @@ namespace WSImport
                            if (notFound < warningCountMax)
                                notFoundColumnNames.AppendFormat("\r\n\t\t{0}", lineItem.ColumnName);
                     }
-                    else if (lineItem.DBTableName == "Not Allowed")
+                    else if (lineItem.DBTableName == WSMiscConst.LabelNotAllowed)
                     {
                         notAllowed++;
                         if (notAllowed == 1)
@@ -992,13 +993,6 @@ namespace WSImport
             listViewDataValues.Columns.Add("", 220);
             listViewDataValues.Columns.Add("", 250);
             listViewDataValues.Enabled = true;
-
-            Type irtype = inputTotalResults.GetType();
-            Type rrtype = inputTotalResults.RowResults.GetType();
-
-            //  get all public properties to iterate over
-            PropertyInfo[] InputPropertyInfo = irtype.GetProperties();
-            PropertyInfo[] RowPropertyInfo = rrtype.GetProperties();
 
             //  Display information groups that will look seperated
             listViewDataValues.Groups.Add(new ListViewGroup("Import Message"));       
@@ -1184,7 +1178,7 @@ namespace WSImport
         /// </summary>
         private void DeleteLastProcessingResults()
         {
-            WSLogFile processingLog = new WSLogFile("WSImport.Importer.Processing");
+            WSLogFile processingLog = new WSLogFile(WSMiscConst.WSImporterProcessingLogFileName);
             StringBuilder logMessage = new StringBuilder(2048);
             StringBuilder personsSql = new StringBuilder(String.Empty, 2048);
             StringBuilder companiesSql = new StringBuilder(String.Empty, 2048);
@@ -1360,7 +1354,7 @@ namespace WSImport
                 //
                 string errorMessage;
                 try
-                { WSErrLog.InitializeWorkingDirsAndLogFile("WSImport.Importer.Error"); }
+                { WSErrLog.InitializeWorkingDirsAndLogFile(WSMiscConst.WSImporterErrorLogFileName); }
                 catch (Exception ex)
                 {
                     errorMessage = String.Format("Unable to initialize WSImport Error Log File in directory:\n\n{0}\n\nProblem reported: {1}\n\nWSImport will operate normally unless other errors are encountered", WSErrLog.MyAppsLogFilePathAndName, ex.Message);
