@@ -19,10 +19,10 @@ namespace WSImport
     private System.Windows.Forms.RadioButton radioButtonDoubleQuotes;
     private System.Windows.Forms.RadioButton radioButtonSingleQuotes;
     private System.Windows.Forms.RadioButton radioButtonTruncateTextValueTooLong;
-    private System.Windows.Forms.Panel panel2;
-    private System.Windows.Forms.Panel panel1;
-    private System.Windows.Forms.Panel panel4;
-    private System.Windows.Forms.Panel panel3;
+    private System.Windows.Forms.Panel panelSkippedRows;
+    private System.Windows.Forms.Panel panelMaxLength;
+    private System.Windows.Forms.Panel panelQuotes;
+    private System.Windows.Forms.Panel panelDelimiter;
     private System.Windows.Forms.Button buttonCancel;
     private System.Windows.Forms.Button buttonOk;
     private System.Windows.Forms.RadioButton radioButtonSkipRecordValueTooLong;
@@ -30,16 +30,16 @@ namespace WSImport
     private System.Windows.Forms.Label labelDelimiter;
     private System.Windows.Forms.Label labelSkippedRows;
     private System.Windows.Forms.Label labelMaxLength;
-    private System.Windows.Forms.Panel panel5;
+    private System.Windows.Forms.Panel panelEscape;
     private System.Windows.Forms.RadioButton radioButtonEscapeSlash;
     private System.Windows.Forms.RadioButton radioButtonEscapeQuote;
-    private System.Windows.Forms.Label label1;
-    private System.Windows.Forms.Panel panel6;
-    private System.Windows.Forms.Label label2;
+    private System.Windows.Forms.Label labelEscape;
+    private System.Windows.Forms.Panel panelComment;
+    private System.Windows.Forms.Label labelComment;
     private System.Windows.Forms.TextBox textBoxCommentCharacterOther;
     private System.Windows.Forms.RadioButton radioButtonCommentPound;
     private System.Windows.Forms.RadioButton radioButtonCommentSemiColon;
-    private System.Windows.Forms.Panel panel7;
+    private System.Windows.Forms.Panel panelKWNotInDictionary;
     private System.Windows.Forms.Label labelKWNotInDictionary;
     private System.Windows.Forms.RadioButton radioButtonSkipKeyWordKWNotFound;
     private System.Windows.Forms.RadioButton radioButtonCancelProcessingKWNotFound;
@@ -87,34 +87,34 @@ namespace WSImport
     {
       this.buttonCancel = new System.Windows.Forms.Button();
       this.buttonOk = new System.Windows.Forms.Button();
-      this.panel4 = new System.Windows.Forms.Panel();
+      this.panelQuotes = new System.Windows.Forms.Panel();
       this.labelQuotes = new System.Windows.Forms.Label();
       this.radioButtonDoubleQuotes = new System.Windows.Forms.RadioButton();
       this.radioButtonSingleQuotes = new System.Windows.Forms.RadioButton();
-      this.panel3 = new System.Windows.Forms.Panel();
+      this.panelDelimiter = new System.Windows.Forms.Panel();
       this.labelDelimiter = new System.Windows.Forms.Label();
       this.radioButtonTab = new System.Windows.Forms.RadioButton();
       this.radioButtonComma = new System.Windows.Forms.RadioButton();
-      this.panel2 = new System.Windows.Forms.Panel();
+      this.panelSkippedRows = new System.Windows.Forms.Panel();
       this.labelSkippedRows = new System.Windows.Forms.Label();
       this.radioButtonWriteSkippedRow = new System.Windows.Forms.RadioButton();
       this.radioButtonDoNotWriteSkippedRow = new System.Windows.Forms.RadioButton();
-      this.panel1 = new System.Windows.Forms.Panel();
+      this.panelMaxLength = new System.Windows.Forms.Panel();
       this.labelMaxLength = new System.Windows.Forms.Label();
       this.radioButtonTruncateTextValueTooLong = new System.Windows.Forms.RadioButton();
       this.radioButtonCancelProcessingValueTooLong = new System.Windows.Forms.RadioButton();
       this.radioButtonSkipRecordValueTooLong = new System.Windows.Forms.RadioButton();
-      this.panel5 = new System.Windows.Forms.Panel();
+      this.panelEscape = new System.Windows.Forms.Panel();
       this.radioButtonEscapeSlash = new System.Windows.Forms.RadioButton();
       this.radioButtonEscapeQuote = new System.Windows.Forms.RadioButton();
-      this.label1 = new System.Windows.Forms.Label();
-      this.panel6 = new System.Windows.Forms.Panel();
+      this.labelEscape = new System.Windows.Forms.Label();
+      this.panelComment = new System.Windows.Forms.Panel();
       this.radioButtonCommentOther = new System.Windows.Forms.RadioButton();
       this.radioButtonCommentPound = new System.Windows.Forms.RadioButton();
       this.radioButtonCommentSemiColon = new System.Windows.Forms.RadioButton();
       this.textBoxCommentCharacterOther = new System.Windows.Forms.TextBox();
-      this.label2 = new System.Windows.Forms.Label();
-      this.panel7 = new System.Windows.Forms.Panel();
+      this.labelComment = new System.Windows.Forms.Label();
+      this.panelKWNotInDictionary = new System.Windows.Forms.Panel();
       this.labelKWNotInDictionary = new System.Windows.Forms.Label();
       this.radioButtonSkipKeyWordKWNotFound = new System.Windows.Forms.RadioButton();
       this.radioButtonCancelProcessingKWNotFound = new System.Windows.Forms.RadioButton();
@@ -134,13 +134,13 @@ namespace WSImport
       this.radioButtonSkipFieldInvalidDateTime = new System.Windows.Forms.RadioButton();
       this.radioButtonInvalidDateTimeCancelProcessing = new System.Windows.Forms.RadioButton();
       this.radioButtonSkipRecordInvalidDateTime = new System.Windows.Forms.RadioButton();
-      this.panel4.SuspendLayout();
-      this.panel3.SuspendLayout();
-      this.panel2.SuspendLayout();
-      this.panel1.SuspendLayout();
-      this.panel5.SuspendLayout();
-      this.panel6.SuspendLayout();
-      this.panel7.SuspendLayout();
+      this.panelQuotes.SuspendLayout();
+      this.panelDelimiter.SuspendLayout();
+      this.panelSkippedRows.SuspendLayout();
+      this.panelMaxLength.SuspendLayout();
+      this.panelEscape.SuspendLayout();
+      this.panelComment.SuspendLayout();
+      this.panelKWNotInDictionary.SuspendLayout();
       this.panelAdvancedOptions.SuspendLayout();
       this.panelInputFileOptions.SuspendLayout();
       this.panelInvalidNumber.SuspendLayout();
@@ -169,15 +169,15 @@ namespace WSImport
       this.buttonOk.UseVisualStyleBackColor = true;
       this.buttonOk.Click += new System.EventHandler(this.buttonOk_Click);
       // 
-      // panel4
+      // panelQuotes
       // 
-      this.panel4.Controls.Add(this.labelQuotes);
-      this.panel4.Controls.Add(this.radioButtonDoubleQuotes);
-      this.panel4.Controls.Add(this.radioButtonSingleQuotes);
-      this.panel4.Location = new System.Drawing.Point(7, 54);
-      this.panel4.Name = "panel4";
-      this.panel4.Size = new System.Drawing.Size(678, 27);
-      this.panel4.TabIndex = 1;
+      this.panelQuotes.Controls.Add(this.labelQuotes);
+      this.panelQuotes.Controls.Add(this.radioButtonDoubleQuotes);
+      this.panelQuotes.Controls.Add(this.radioButtonSingleQuotes);
+      this.panelQuotes.Location = new System.Drawing.Point(7, 54);
+      this.panelQuotes.Name = "panelQuotes";
+      this.panelQuotes.Size = new System.Drawing.Size(678, 27);
+      this.panelQuotes.TabIndex = 1;
       // 
       // labelQuotes
       // 
@@ -211,15 +211,15 @@ namespace WSImport
       this.radioButtonSingleQuotes.Text = "Single Quotes";
       this.radioButtonSingleQuotes.UseVisualStyleBackColor = true;
       // 
-      // panel3
+      // panelDelimiter
       // 
-      this.panel3.Controls.Add(this.labelDelimiter);
-      this.panel3.Controls.Add(this.radioButtonTab);
-      this.panel3.Controls.Add(this.radioButtonComma);
-      this.panel3.Location = new System.Drawing.Point(7, 27);
-      this.panel3.Name = "panel3";
-      this.panel3.Size = new System.Drawing.Size(678, 27);
-      this.panel3.TabIndex = 0;
+      this.panelDelimiter.Controls.Add(this.labelDelimiter);
+      this.panelDelimiter.Controls.Add(this.radioButtonTab);
+      this.panelDelimiter.Controls.Add(this.radioButtonComma);
+      this.panelDelimiter.Location = new System.Drawing.Point(7, 27);
+      this.panelDelimiter.Name = "panelDelimiter";
+      this.panelDelimiter.Size = new System.Drawing.Size(678, 27);
+      this.panelDelimiter.TabIndex = 0;
       // 
       // labelDelimiter
       // 
@@ -253,15 +253,15 @@ namespace WSImport
       this.radioButtonComma.Text = "Comma";
       this.radioButtonComma.UseVisualStyleBackColor = true;
       // 
-      // panel2
+      // panelSkippedRows
       // 
-      this.panel2.Controls.Add(this.labelSkippedRows);
-      this.panel2.Controls.Add(this.radioButtonWriteSkippedRow);
-      this.panel2.Controls.Add(this.radioButtonDoNotWriteSkippedRow);
-      this.panel2.Location = new System.Drawing.Point(7, 140);
-      this.panel2.Name = "panel2";
-      this.panel2.Size = new System.Drawing.Size(678, 27);
-      this.panel2.TabIndex = 2;
+      this.panelSkippedRows.Controls.Add(this.labelSkippedRows);
+      this.panelSkippedRows.Controls.Add(this.radioButtonWriteSkippedRow);
+      this.panelSkippedRows.Controls.Add(this.radioButtonDoNotWriteSkippedRow);
+      this.panelSkippedRows.Location = new System.Drawing.Point(7, 140);
+      this.panelSkippedRows.Name = "panelSkippedRows";
+      this.panelSkippedRows.Size = new System.Drawing.Size(678, 27);
+      this.panelSkippedRows.TabIndex = 2;
       // 
       // labelSkippedRows
       // 
@@ -294,16 +294,16 @@ namespace WSImport
       this.radioButtonDoNotWriteSkippedRow.Text = "No, do not use";
       this.radioButtonDoNotWriteSkippedRow.UseVisualStyleBackColor = true;
       // 
-      // panel1
+      // panelMaxLength
       // 
-      this.panel1.Controls.Add(this.labelMaxLength);
-      this.panel1.Controls.Add(this.radioButtonTruncateTextValueTooLong);
-      this.panel1.Controls.Add(this.radioButtonCancelProcessingValueTooLong);
-      this.panel1.Controls.Add(this.radioButtonSkipRecordValueTooLong);
-      this.panel1.Location = new System.Drawing.Point(7, 32);
-      this.panel1.Name = "panel1";
-      this.panel1.Size = new System.Drawing.Size(678, 27);
-      this.panel1.TabIndex = 0;
+      this.panelMaxLength.Controls.Add(this.labelMaxLength);
+      this.panelMaxLength.Controls.Add(this.radioButtonTruncateTextValueTooLong);
+      this.panelMaxLength.Controls.Add(this.radioButtonCancelProcessingValueTooLong);
+      this.panelMaxLength.Controls.Add(this.radioButtonSkipRecordValueTooLong);
+      this.panelMaxLength.Location = new System.Drawing.Point(7, 32);
+      this.panelMaxLength.Name = "panelMaxLength";
+      this.panelMaxLength.Size = new System.Drawing.Size(678, 27);
+      this.panelMaxLength.TabIndex = 0;
       // 
       // labelMaxLength
       // 
@@ -346,15 +346,15 @@ namespace WSImport
       this.radioButtonSkipRecordValueTooLong.Text = "Skip Record";
       this.radioButtonSkipRecordValueTooLong.UseVisualStyleBackColor = true;
       // 
-      // panel5
+      // panelEscape
       // 
-      this.panel5.Controls.Add(this.radioButtonEscapeSlash);
-      this.panel5.Controls.Add(this.radioButtonEscapeQuote);
-      this.panel5.Controls.Add(this.label1);
-      this.panel5.Location = new System.Drawing.Point(7, 81);
-      this.panel5.Name = "panel5";
-      this.panel5.Size = new System.Drawing.Size(678, 27);
-      this.panel5.TabIndex = 2;
+      this.panelEscape.Controls.Add(this.radioButtonEscapeSlash);
+      this.panelEscape.Controls.Add(this.radioButtonEscapeQuote);
+      this.panelEscape.Controls.Add(this.labelEscape);
+      this.panelEscape.Location = new System.Drawing.Point(7, 81);
+      this.panelEscape.Name = "panelEscape";
+      this.panelEscape.Size = new System.Drawing.Size(678, 27);
+      this.panelEscape.TabIndex = 2;
       // 
       // radioButtonEscapeSlash
       // 
@@ -378,27 +378,27 @@ namespace WSImport
       this.radioButtonEscapeQuote.Text = "Chosen Quote";
       this.radioButtonEscapeQuote.UseVisualStyleBackColor = true;
       // 
-      // label1
+      // labelEscape
       // 
-      this.label1.AutoSize = true;
-      this.label1.Location = new System.Drawing.Point(37, 7);
-      this.label1.Name = "label1";
-      this.label1.Size = new System.Drawing.Size(347, 13);
-      this.label1.TabIndex = 0;
-      this.label1.Text = "The \"escape\" character inserting quote characters inside a quoted field:";
-      this.label1.TextAlign = System.Drawing.ContentAlignment.TopRight;
+      this.labelEscape.AutoSize = true;
+      this.labelEscape.Location = new System.Drawing.Point(37, 7);
+      this.labelEscape.Name = "labelEscape";
+      this.labelEscape.Size = new System.Drawing.Size(347, 13);
+      this.labelEscape.TabIndex = 0;
+      this.labelEscape.Text = "The \"escape\" character inserting quote characters inside a quoted field:";
+      this.labelEscape.TextAlign = System.Drawing.ContentAlignment.TopRight;
       // 
-      // panel6
+      // panelComment
       // 
-      this.panel6.Controls.Add(this.radioButtonCommentOther);
-      this.panel6.Controls.Add(this.radioButtonCommentPound);
-      this.panel6.Controls.Add(this.radioButtonCommentSemiColon);
-      this.panel6.Controls.Add(this.textBoxCommentCharacterOther);
-      this.panel6.Controls.Add(this.label2);
-      this.panel6.Location = new System.Drawing.Point(7, 108);
-      this.panel6.Name = "panel6";
-      this.panel6.Size = new System.Drawing.Size(678, 27);
-      this.panel6.TabIndex = 3;
+      this.panelComment.Controls.Add(this.radioButtonCommentOther);
+      this.panelComment.Controls.Add(this.radioButtonCommentPound);
+      this.panelComment.Controls.Add(this.radioButtonCommentSemiColon);
+      this.panelComment.Controls.Add(this.textBoxCommentCharacterOther);
+      this.panelComment.Controls.Add(this.labelComment);
+      this.panelComment.Location = new System.Drawing.Point(7, 108);
+      this.panelComment.Name = "panelComment";
+      this.panelComment.Size = new System.Drawing.Size(678, 27);
+      this.panelComment.TabIndex = 3;
       // 
       // radioButtonCommentOther
       // 
@@ -444,26 +444,26 @@ namespace WSImport
       this.textBoxCommentCharacterOther.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
       this.textBoxCommentCharacterOther.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBoxCommentCharacterOther_KeyPress);
       // 
-      // label2
+      // labelComment
       // 
-      this.label2.AutoSize = true;
-      this.label2.Location = new System.Drawing.Point(16, 7);
-      this.label2.Name = "label2";
-      this.label2.Size = new System.Drawing.Size(368, 13);
-      this.label2.TabIndex = 0;
-      this.label2.Text = "The \"comment\" character used in 1st position of the 1st field to ignore a row:";
-      this.label2.TextAlign = System.Drawing.ContentAlignment.TopRight;
+      this.labelComment.AutoSize = true;
+      this.labelComment.Location = new System.Drawing.Point(16, 7);
+      this.labelComment.Name = "labelComment";
+      this.labelComment.Size = new System.Drawing.Size(368, 13);
+      this.labelComment.TabIndex = 0;
+      this.labelComment.Text = "The \"comment\" character used in 1st position of the 1st field to ignore a row:";
+      this.labelComment.TextAlign = System.Drawing.ContentAlignment.TopRight;
       // 
-      // panel7
+      // panelKWNotInDictionary
       // 
-      this.panel7.Controls.Add(this.labelKWNotInDictionary);
-      this.panel7.Controls.Add(this.radioButtonSkipKeyWordKWNotFound);
-      this.panel7.Controls.Add(this.radioButtonCancelProcessingKWNotFound);
-      this.panel7.Controls.Add(this.radioButtonSkipRecordKWNotFound);
-      this.panel7.Location = new System.Drawing.Point(7, 113);
-      this.panel7.Name = "panel7";
-      this.panel7.Size = new System.Drawing.Size(678, 27);
-      this.panel7.TabIndex = 1;
+      this.panelKWNotInDictionary.Controls.Add(this.labelKWNotInDictionary);
+      this.panelKWNotInDictionary.Controls.Add(this.radioButtonSkipKeyWordKWNotFound);
+      this.panelKWNotInDictionary.Controls.Add(this.radioButtonCancelProcessingKWNotFound);
+      this.panelKWNotInDictionary.Controls.Add(this.radioButtonSkipRecordKWNotFound);
+      this.panelKWNotInDictionary.Location = new System.Drawing.Point(7, 113);
+      this.panelKWNotInDictionary.Name = "panelKWNotInDictionary";
+      this.panelKWNotInDictionary.Size = new System.Drawing.Size(678, 27);
+      this.panelKWNotInDictionary.TabIndex = 1;
       // 
       // labelKWNotInDictionary
       // 
@@ -512,9 +512,9 @@ namespace WSImport
       this.panelAdvancedOptions.Controls.Add(this.panelInvalidDateTime);
       this.panelAdvancedOptions.Controls.Add(this.panelInvalidNumber);
       this.panelAdvancedOptions.Controls.Add(this.labelAdvancedOptions);
-      this.panelAdvancedOptions.Controls.Add(this.panel7);
-      this.panelAdvancedOptions.Controls.Add(this.panel1);
-      this.panelAdvancedOptions.Controls.Add(this.panel2);
+      this.panelAdvancedOptions.Controls.Add(this.panelKWNotInDictionary);
+      this.panelAdvancedOptions.Controls.Add(this.panelMaxLength);
+      this.panelAdvancedOptions.Controls.Add(this.panelSkippedRows);
       this.panelAdvancedOptions.Location = new System.Drawing.Point(12, 19);
       this.panelAdvancedOptions.Name = "panelAdvancedOptions";
       this.panelAdvancedOptions.Size = new System.Drawing.Size(697, 180);
@@ -534,10 +534,10 @@ namespace WSImport
       // 
       this.panelInputFileOptions.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
       this.panelInputFileOptions.Controls.Add(this.labelInputFileOptions);
-      this.panelInputFileOptions.Controls.Add(this.panel3);
-      this.panelInputFileOptions.Controls.Add(this.panel6);
-      this.panelInputFileOptions.Controls.Add(this.panel4);
-      this.panelInputFileOptions.Controls.Add(this.panel5);
+      this.panelInputFileOptions.Controls.Add(this.panelDelimiter);
+      this.panelInputFileOptions.Controls.Add(this.panelComment);
+      this.panelInputFileOptions.Controls.Add(this.panelQuotes);
+      this.panelInputFileOptions.Controls.Add(this.panelEscape);
       this.panelInputFileOptions.Location = new System.Drawing.Point(12, 211);
       this.panelInputFileOptions.Name = "panelInputFileOptions";
       this.panelInputFileOptions.Size = new System.Drawing.Size(697, 146);
@@ -684,20 +684,20 @@ namespace WSImport
       this.MinimizeBox = false;
       this.Name = "ImportSettings";
       this.Text = "Import Settings";
-      this.panel4.ResumeLayout(false);
-      this.panel4.PerformLayout();
-      this.panel3.ResumeLayout(false);
-      this.panel3.PerformLayout();
-      this.panel2.ResumeLayout(false);
-      this.panel2.PerformLayout();
-      this.panel1.ResumeLayout(false);
-      this.panel1.PerformLayout();
-      this.panel5.ResumeLayout(false);
-      this.panel5.PerformLayout();
-      this.panel6.ResumeLayout(false);
-      this.panel6.PerformLayout();
-      this.panel7.ResumeLayout(false);
-      this.panel7.PerformLayout();
+      this.panelQuotes.ResumeLayout(false);
+      this.panelQuotes.PerformLayout();
+      this.panelDelimiter.ResumeLayout(false);
+      this.panelDelimiter.PerformLayout();
+      this.panelSkippedRows.ResumeLayout(false);
+      this.panelSkippedRows.PerformLayout();
+      this.panelMaxLength.ResumeLayout(false);
+      this.panelMaxLength.PerformLayout();
+      this.panelEscape.ResumeLayout(false);
+      this.panelEscape.PerformLayout();
+      this.panelComment.ResumeLayout(false);
+      this.panelComment.PerformLayout();
+      this.panelKWNotInDictionary.ResumeLayout(false);
+      this.panelKWNotInDictionary.PerformLayout();
       this.panelAdvancedOptions.ResumeLayout(false);
       this.panelAdvancedOptions.PerformLayout();
       this.panelInputFileOptions.ResumeLayout(false);
@@ -1042,12 +1042,12 @@ namespace WSImport
 
     private void buttonRestoreDefaults_Click(object sender, EventArgs e)
     {
-      IxroDor.Importer.ImportProcessingOptions default_ImportProcessingOptions = new IxroDor.Importer.ImportProcessingOptions();
+      IxroDor.Importer.ImportProcessingOptions defaultOptions = new IxroDor.Importer.ImportProcessingOptions();
 
       // Overwrites the fields of the options object this dialog holds with fresh defaults before
       // the radio buttons are reloaded from it. The message below tells the user the change still
       // has to be saved on the main window.
-      default_ImportProcessingOptions.CopyTo(ref _importProcessingOptions);
+      defaultOptions.CopyTo(ref _importProcessingOptions);
 
       // InitializeOptions disables the "Other" text box before choosing a radio button, so the
       // box's state follows the restored comment character.
