@@ -5,7 +5,7 @@ using WSCommon;
 namespace IxroDor.Importer
 {
 	/// <summary>
-    /// Class for specifying the contents of the _comData table.
+    /// Class for specifying the contents of the DFLTCOMDATA table.
     /// </summary>
     class DefaultValuesCompanyFields
     {
